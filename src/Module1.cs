@@ -1,0 +1,891 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Security;
+using ATL;
+using Microsoft.VisualC.MFC;
+using ZedGraph;
+
+internal partial class Module1
+{
+    internal static unsafe HWND__* GetNextWindow(HWND__* hWnd, [NativeTypeName("uint")] uint nDirection)
+    {
+        return GetWindow(hWnd, nDirection);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool dpi([NativeTypeName("const ATL::CT<char>*")] cv* str1, [NativeTypeName("const ATL::CT<char>*")] cv* str2)
+    {
+        return gyu(str1, gys((el*)str2)) == 0;
+    }
+
+    internal static unsafe sbyte* dpj([NativeTypeName("const char *")] sbyte* _Val)
+    {
+        return _Val;
+    }
+
+    internal static unsafe void dpl(CWnd* a, int bErase)
+    {
+        InvalidateRect(a->m_hWnd, null, bErase);
+    }
+
+    internal static unsafe HWND__* dpm(CWnd* a)
+    {
+        return (a != null) ? a->m_hWnd : null;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool dpi([NativeTypeName("const ATL::CT<char>*")] cv* str1, char* psz2)
+    {
+        return gyu(str1, psz2) == 0;
+    }
+
+    internal static unsafe void dpn(void* p)
+    {
+        delete(p);
+    }
+
+    internal static unsafe void MouseMoveOnStatusBar(void* lParam, int nKind)
+    {
+    }
+
+    [return: NativeTypeName("UINT")]
+    internal static unsafe uint ThreadCheckReceiveData(void* lParam)
+    {
+        dtw((CAppForPo4851Dlg*)lParam);
+        return 0;
+    }
+
+    [return: NativeTypeName("UINT")]
+    internal static unsafe uint ThreadSendTimer(void* lParam)
+    {
+        dtu((CAppForPo4851Dlg*)lParam);
+        return 0;
+    }
+
+    internal static unsafe void dpq(CAboutDlg* a)
+    {
+        djt((CDialogEx*)a);
+    }
+
+    internal static unsafe void dpr(CAboutDlg* a, CDataExchange* pDX)
+    {
+    }
+
+    internal static unsafe void dpw(CAppForPo4851Dlg* a, CDataExchange* pDX)
+    {
+        cu* upTemperatureCtl = &a->m_wndUpRemperatureCtl;
+
+        // The control is created in place of dialog item 1017 only if it has no window and
+        // subclassing fails; failure to create it is fatal.
+        if ((((CWnd*)upTemperatureCtl)->m_hWnd == null) && (gzm((CWnd*)upTemperatureCtl) == null) && (dwo(upTemperatureCtl, 0, 1017, (int)pDX->m_pDlgWnd) == 0))
+        {
+            AfxThrowNotSupportedException();
+        }
+
+        cu* upHumidityCtl = &a->m_wndUpHumidityCtl;
+
+        if ((((CWnd*)upHumidityCtl)->m_hWnd == null) && (gzm((CWnd*)upHumidityCtl) == null) && (dwo(upHumidityCtl, 0, 1018, (int)pDX->m_pDlgWnd) == 0))
+        {
+            AfxThrowNotSupportedException();
+        }
+
+        DDX_Control(pDX, 1041, &a->m_wndTree);
+        DDX_Control(pDX, 1042, &a->m_wndSplitter);
+    }
+
+    internal static unsafe AFX_MSGMAP* dpx(CAppForPo4851Dlg* a)
+    {
+        return dpy();
+    }
+
+    internal static unsafe HICON__* dqc(CAppForPo4851Dlg* a)
+    {
+        return a->m_hIcon;
+    }
+
+    internal static unsafe void dqk(CAppForPo4851Dlg* a, [NativeTypeName("UINT")] uint nFlags, CPoint point)
+    {
+        hbr((CWnd*)a);
+    }
+
+    [return: NativeTypeName("HBRUSH")]
+    internal static unsafe HBRUSH__* dqn(CAppForPo4851Dlg* a, CDC* pDC, CWnd* pWnd, [NativeTypeName("UINT")] uint nCtlColor)
+    {
+        return hbi((CDialogEx*)a, pDC, pWnd, nCtlColor);
+    }
+
+    internal static unsafe void dqo(CAppForPo4851Dlg* a, CWnd* pNewWnd)
+    {
+        hbr((CWnd*)a);
+    }
+
+    /// <summary>
+    /// Handles keys before dialog translation so the dialog does not close.
+    /// </summary>
+    internal static unsafe int dqp(CAppForPo4851Dlg* a, tagMSG* pMsg)
+    {
+        uint num = pMsg->message;
+
+        // 0x100 is WM_KEYDOWN and 0x104 is WM_SYSKEYDOWN; 0x20A is WM_MOUSEWHEEL, which is
+        // swallowed so the charts are not scrolled or zoomed by the wheel.
+        if (num != 0x100)
+        {
+            if (num != 0x104)
+            {
+                if (num == 0x20A)
+                {
+                    return 0x1;
+                }
+            }
+        }
+        else
+        {
+            uint num2 = (uint)((int)(ulong)pMsg->wParam);
+
+            // Enter (0x0D) and Escape (0x1B) are swallowed, since either would otherwise end the
+            // dialog.
+            if (num2 == 0xD || num2 == 0x1B)
+            {
+                return 0x1;
+            }
+
+            // The 'A' key (0x41) triggers duw and is then still passed on.
+            if (num2 == 0x41)
+            {
+                duw(a);
+            }
+        }
+
+        return hbh((CDialogEx*)a, pMsg);
+    }
+
+    internal static unsafe void dqq(CAppForPo4851Dlg* a)
+    {
+        hbr((CWnd*)a);
+    }
+
+    internal static unsafe void dqr(CAppForPo4851Dlg* a)
+    {
+        InvalidateRect(a->m_hWnd, null, 1);
+        UpdateWindow(a->m_hWnd);
+    }
+
+    internal static unsafe void dqt(CAppForPo4851Dlg* a, ZedGraphControl pUpRemperatureCtl)
+    {
+        GraphPane myPane = pUpRemperatureCtl.GraphPane;
+        dqv(a, myPane);
+        dqw(a, myPane);
+
+        CWinFormsControlSite* controlSite = a->m_pUpRemperatureCtrl;
+        ZedGraphControl graphControl = null;
+
+        if (controlSite != null)
+        {
+            graphControl = (ZedGraphControl)dxh(controlSite);
+        }
+
+        graphControl.IsShowContextMenu = false;
+        graphControl.IsShowCursorValues = false;
+        // A zero zoom step together with no zoom buttons leaves the chart fixed at the axis ranges
+        // set in dqw and dqx.
+        graphControl.ZoomStepFraction = 0;
+        graphControl.ZoomButtons = System.Windows.Forms.MouseButtons.None;
+        graphControl.ZoomButtons2 = System.Windows.Forms.MouseButtons.None;
+    }
+
+    internal static void MouseMoveForZedGraph(object sender, System.Windows.Forms.MouseEventArgs e)
+    {
+    }
+
+    internal static unsafe void dqu(CAppForPo4851Dlg* a, ZedGraphControl pUpHumidityCtl)
+    {
+        GraphPane myPane = pUpHumidityCtl.GraphPane;
+        dqv(a, myPane);
+        dqx(a, myPane);
+
+        CWinFormsControlSite* controlSite = a->m_pDownRemperatureCtrl;
+        ZedGraphControl graphControl = null;
+
+        if (controlSite != null)
+        {
+            graphControl = (ZedGraphControl)dxh(controlSite);
+        }
+
+        graphControl.IsShowContextMenu = false;
+        graphControl.IsShowCursorValues = false;
+        graphControl.ZoomStepFraction = 0;
+        graphControl.ZoomButtons = System.Windows.Forms.MouseButtons.None;
+        graphControl.ZoomButtons2 = System.Windows.Forms.MouseButtons.None;
+    }
+
+    internal static unsafe void dqv(CAppForPo4851Dlg* a, GraphPane myPane)
+    {
+        myPane.Y2Axis.IsVisible = false;
+        myPane.X2Axis.IsVisible = false;
+        myPane.YAxis.MajorGrid.IsVisible = true;
+        myPane.Legend.IsVisible = false;
+        myPane.XAxis.MajorTic.IsInside = true;
+        myPane.XAxis.MajorTic.IsOutside = false;
+        myPane.XAxis.MajorTic.IsOpposite = false;
+        myPane.XAxis.MinorTic.IsInside = true;
+        myPane.XAxis.MinorTic.IsOutside = false;
+        myPane.XAxis.MinorTic.IsOpposite = false;
+        myPane.YAxis.MajorTic.IsInside = true;
+        myPane.YAxis.MajorTic.IsOutside = false;
+        myPane.YAxis.MajorTic.IsOpposite = false;
+        myPane.YAxis.MinorTic.IsInside = true;
+        myPane.YAxis.MinorTic.IsOutside = false;
+        myPane.YAxis.MinorTic.IsOpposite = false;
+        myPane.XAxis.Scale.FontSpec.Size = 20;
+        myPane.YAxis.Scale.FontSpec.Size = 20;
+        // "F0" shows axis labels with no decimals.
+        myPane.YAxis.Scale.Format = "F0";
+        myPane.Chart.Border.IsVisible = false;
+    }
+
+    internal static unsafe void dqw(CAppForPo4851Dlg* a, GraphPane myPane)
+    {
+        myPane.Title.Text = "Temperature";
+        myPane.YAxis.Title.Text = "Temperature(unit：℃)";
+        // Temperature axis -40 to 80 with major step 20 gives labels -40, -20, 0, 20, 40, 60, 80.
+        myPane.YAxis.Scale.Min = -40;
+        myPane.YAxis.Scale.Max = 80;
+        myPane.YAxis.Scale.MajorStep = 20;
+        myPane.YAxis.Scale.MinorStep = 5;
+    }
+
+    internal static unsafe void dqx(CAppForPo4851Dlg* a, GraphPane myPane)
+    {
+        myPane.Title.Text = "Humidity";
+        myPane.YAxis.Title.Text = "Humidity(unit：%)";
+        // Humidity axis 0 to 100 with major step 20 gives six labels, 0 through 100.
+        myPane.YAxis.Scale.Min = 0;
+        myPane.YAxis.Scale.Max = 100;
+        myPane.YAxis.Scale.MajorStep = 20;
+        myPane.YAxis.Scale.MinorStep = 5;
+    }
+
+    internal static unsafe void dqz(CAppForPo4851Dlg* a, CRect* rcClient)
+    {
+        // Skipped while the window does not exist or the client area is 10 pixels or less in
+        // either direction, avoiding zero or negative chart sizes.
+        if ((a != null) && (((a->m_hWnd != null) && ((rcClient->right - rcClient->left) > 10)) && ((rcClient->bottom - rcClient->top) > 10)))
+        {
+            int num = guk((int)a->m_lLeftEdge);
+            int right = rcClient->right;
+            int num3 = rcClient->bottom - rcClient->top;
+            int num4 = rcClient->bottom;
+            int num2 = right - num;
+
+            // Charts sit to the right of the left edge and split the height evenly, e.g. with a
+            // 600-high client the first takes 0-300 and the second 300-600.
+            eod((CWnd*)&a->m_wndUpRemperatureCtl, num, 0, num2, num3 / 2, 1);
+            eod((CWnd*)&a->m_wndUpHumidityCtl, num, num3 / 2, num2, num4 - (num3 / 2), 1);
+        }
+    }
+
+    internal static unsafe void drc(CAppForPo4851Dlg* a)
+    {
+        a->m_bFlagsRefersh = 1;
+        a->m_bDown = 0;
+        // Timer 1 fires every second and timer 200 every 200 ms; the ids are the values WM_TIMER
+        // handling must compare against.
+        SetTimer(a->m_hWnd, 1, 1000, null);
+        SetTimer(a->m_hWnd, 200, 200, null);
+    }
+
+    internal static unsafe GraphPane drm(CAppForPo4851Dlg* a)
+    {
+        CWinFormsControlSite* controlSite = a->m_pDownRemperatureCtrl;
+        ZedGraphControl graphControl = null;
+
+        if (controlSite != null)
+        {
+            graphControl = (ZedGraphControl)dxh(controlSite);
+        }
+
+        return graphControl.GraphPane;
+    }
+
+    internal static unsafe GraphPane drn(CAppForPo4851Dlg* a)
+    {
+        CWinFormsControlSite* controlSite = a->m_pUpRemperatureCtrl;
+        ZedGraphControl graphControl = null;
+
+        if (controlSite != null)
+        {
+            graphControl = (ZedGraphControl)dxh(controlSite);
+        }
+
+        return graphControl.GraphPane;
+    }
+
+    internal static unsafe void drq(CAppForPo4851Dlg* a, [NativeTypeName("UINT")] uint nState, CWnd* pWndOther, int bMinimized)
+    {
+        haw((CDialogEx*)a, nState, pWndOther, bMinimized);
+    }
+
+    internal static unsafe int drr(CAppForPo4851Dlg* a, [NativeTypeName("WPARAM")] uint wParam, [NativeTypeName("LPARAM")] int lParam, int* pResult)
+    {
+        return hbw((CWnd*)a, wParam, lParam, pResult);
+    }
+
+    internal static unsafe int drs(CAppForPo4851Dlg* a, CPoint point)
+    {
+        return hbr((CWnd*)a);
+    }
+
+    internal static unsafe void drw(CAppForPo4851Dlg* a, CCmdUI* pCmdUI)
+    {
+    }
+
+    internal static unsafe void drx(CAppForPo4851Dlg* a, CCmdUI* pCmdUI)
+    {
+    }
+
+    internal static unsafe int drz(CAppForPo4851Dlg* a, [NativeTypeName("WPARAM")] uint wParam, [NativeTypeName("LPARAM")] int lParam)
+    {
+        return 0;
+    }
+
+    internal static unsafe void dsh(CAppForPo4851Dlg* a, int nValue)
+    {
+        a->m_nDis = nValue;
+    }
+
+    internal static unsafe void dsi(CAppForPo4851Dlg* a)
+    {
+        CWinFormsControlSite* controlSite = a->m_pDownRemperatureCtrl;
+        ZedGraphControl graphControl = null;
+
+        if (controlSite != null)
+        {
+            graphControl = (ZedGraphControl)dxh(controlSite);
+        }
+
+        // AxisChange must come before Invalidate so that the repaint uses rescaled axes.
+        graphControl.AxisChange();
+        graphControl.Invalidate();
+
+        CWinFormsControlSite* controlSite2 = a->m_pUpRemperatureCtrl;
+        ZedGraphControl graphControl2 = null;
+
+        if (controlSite2 != null)
+        {
+            graphControl2 = (ZedGraphControl)dxh(controlSite2);
+        }
+
+        graphControl2.AxisChange();
+        graphControl2.Invalidate();
+    }
+
+    internal static unsafe void dsm(CAppForPo4851Dlg* a)
+    {
+        ClipCursor(null);
+    }
+
+    /// <summary>
+    /// Checks and repairs one reading in place; returns 1 when every position holds what the layout
+    /// expects, 0 at the first failing position. Separator positions are overwritten rather than
+    /// rejected, so a reading with a wrong separator byte is still accepted.
+    /// </summary>
+    internal static unsafe int dso(CAppForPo4851Dlg* a, sbyte* pBuf, int bFlagsWiFiSensor)
+    {
+        // Nonzero flag selects the 13-byte layout, e.g. "+23.5,-05.1\r\n": signed two-digit value,
+        // one decimal, comma, second signed value, CR LF. pBuf must hold at least 13 bytes.
+        if (bFlagsWiFiSensor != 0)
+        {
+            sbyte ch = *pBuf;
+            if ((ch != 0x2B) && (ch != 0x2D))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr2 = pBuf + 1;
+            sbyte ch2 = *sbytePtr2;
+            if ((ch2 < 0x30) || (ch2 > 0x39))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr3 = pBuf + 2;
+            sbyte ch3 = *sbytePtr3;
+            if ((ch3 < 0x30) || (ch3 > 0x39))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr4 = pBuf + 3;
+            // The decimal point is forced rather than checked; only digits and signs can make the
+            // reading fail.
+            if (*sbytePtr4 != 0x2E)
+            {
+                *sbytePtr4 = 0x2E;
+            }
+            sbyte* sbytePtr5 = pBuf + 4;
+            sbyte ch4 = *sbytePtr5;
+            if ((ch4 < 0x30) || (ch4 > 0x39))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr6 = pBuf + 5;
+            if (*sbytePtr6 != 0x2C)
+            {
+                *sbytePtr6 = 0x2C;
+            }
+            sbyte* sbytePtr7 = pBuf + 6;
+            sbyte ch5 = *sbytePtr7;
+            if ((ch5 != 0x2B) && (ch5 != 0x2D))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr8 = pBuf + 7;
+            sbyte ch6 = *sbytePtr8;
+            if ((ch6 < 0x30) || (ch6 > 0x39))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr9 = pBuf + 8;
+            sbyte ch7 = *sbytePtr9;
+            if ((ch7 < 0x30) || (ch7 > 0x39))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr10 = pBuf + 9;
+            if (*sbytePtr10 != 0x2E)
+            {
+                *sbytePtr10 = 0x2E;
+            }
+            sbyte* sbytePtr11 = pBuf + 10;
+            sbyte ch8 = *sbytePtr11;
+            if ((ch8 < 0x30) || (ch8 > 0x39))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr12 = pBuf + 11;
+            // The line ending is rewritten even if the digits before it passed, so the buffer
+            // always ends in CR LF after a successful check.
+            if (*sbytePtr12 != 0x0D)
+            {
+                *sbytePtr12 = 13;
+            }
+            sbyte* sbytePtr13 = pBuf + 12;
+            if (*sbytePtr13 != 10)
+            {
+                *sbytePtr13 = 10;
+            }
+        }
+        else
+        {
+            sbyte ch9 = *pBuf;
+            if ((ch9 < 0x30) || (ch9 > 0x39))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr14 = pBuf + 1;
+            sbyte ch10 = *sbytePtr14;
+            if ((ch10 < 0x30) || (ch10 > 0x39))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr15 = pBuf + 2;
+            // Separators at offsets 2 and 8 are forced to commas, as in the other layout.
+            if (*sbytePtr15 != 0x2C)
+            {
+                *sbytePtr15 = 0x2C;
+            }
+            sbyte* sbytePtr16 = pBuf + 3;
+            sbyte ch11 = *sbytePtr16;
+            if ((ch11 != 0x2B) && (ch11 != 0x2D))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr17 = pBuf + 4;
+            sbyte ch12 = *sbytePtr17;
+            if ((ch12 < 0x30) || (ch12 > 0x39))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr18 = pBuf + 5;
+            sbyte ch13 = *sbytePtr18;
+            if ((ch13 < 0x30) || (ch13 > 0x39))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr19 = pBuf + 6;
+            if (*sbytePtr19 != 0x2E)
+            {
+                *sbytePtr19 = 0x2E;
+            }
+            sbyte* sbytePtr20 = pBuf + 7;
+            sbyte ch14 = *sbytePtr20;
+            if ((ch14 < 0x30) || (ch14 > 0x39))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr21 = pBuf + 8;
+            if (*sbytePtr21 != 0x2C)
+            {
+                *sbytePtr21 = 0x2C;
+            }
+            sbyte* sbytePtr22 = pBuf + 9;
+            sbyte ch15 = *sbytePtr22;
+            if ((ch15 != 0x2B) && (ch15 != 0x2D))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr23 = pBuf + 10;
+            sbyte ch16 = *sbytePtr23;
+            if ((ch16 < 0x30) || (ch16 > 0x39))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr24 = pBuf + 11;
+            sbyte ch17 = *sbytePtr24;
+            if ((ch17 < 0x30) || (ch17 > 0x39))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr25 = pBuf + 12;
+            if (*sbytePtr25 != 0x2E)
+            {
+                *sbytePtr25 = 0x2E;
+            }
+            sbyte* sbytePtr26 = pBuf + 13;
+            sbyte ch18 = *sbytePtr26;
+            if ((ch18 < 0x30) || (ch18 > 0x39))
+            {
+                return 0;
+            }
+            sbyte* sbytePtr27 = pBuf + 14;
+            if (*sbytePtr27 != 13)
+            {
+                *sbytePtr27 = 13;
+            }
+            sbyte* sbytePtr28 = pBuf + 15;
+            if (*sbytePtr28 != 10)
+            {
+                *sbytePtr28 = 10;
+            }
+        }
+
+        return 1;
+    }
+
+    [return: NativeTypeName("_TREEITEM *")]
+    internal static unsafe _TREEITEM* dsq(CAppForPo4851Dlg* a, int nData)
+    {
+        CTreeCtrl* treeCtrl = &a->m_wndTree;
+        // 0x110A is TVM_GETNEXTITEM. Code 0 gets the root, 4 its first child and 1 the next
+        // sibling, so only the root's direct children are searched.
+        _TREEITEM* treeItem = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 0, 0);
+
+        for (treeItem = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 4, (int)treeItem); treeItem != null; treeItem = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 1, (int)treeItem))
+        {
+            if (nData == (int)hak(treeCtrl, treeItem))
+            {
+                return treeItem;
+            }
+        }
+
+        return null;
+    }
+
+    internal static unsafe void dsr(CAppForPo4851Dlg* a)
+    {
+        InvalidateRect(a->m_hWnd, null, 1);
+        UpdateWindow(a->m_hWnd);
+    }
+
+    /// <summary>
+    /// After the entry at nIndexDel is removed, every item whose data is above it moves down by
+    /// one, keeping the stored indices contiguous; e.g. data 5, 6 becomes 4, 5 when 4 is deleted.
+    /// The item equal to nIndexDel is not touched.
+    /// </summary>
+    internal static unsafe void dsv(CAppForPo4851Dlg* a, int nIndexDel)
+    {
+        CTreeCtrl* treeCtrl = &a->m_wndTree;
+        _TREEITEM* treeItem1 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 0, 0);
+
+        for (_TREEITEM* treeItem2 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 4, (int)treeItem1); treeItem2 != null; treeItem2 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 1, (int)treeItem2))
+        {
+            int num = (int)hak(treeCtrl, treeItem2);
+
+            if (num > nIndexDel)
+            {
+                // Mask 4 is TVIF_PARAM, so only the item's data value is rewritten.
+                hax(treeCtrl, treeItem2, 4, null, 0, 0, 0, 0, num - 1);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The matching shift up for an insert. Only items strictly above nIndexAdd are moved, so the
+    /// item that already holds nIndexAdd keeps it.
+    /// </summary>
+    internal static unsafe void dsw(CAppForPo4851Dlg* a, int nIndexAdd)
+    {
+        CTreeCtrl* treeCtrl = &a->m_wndTree;
+        _TREEITEM* treeItem1 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 0, 0);
+
+        for (_TREEITEM* treeItem2 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 4, (int)treeItem1); treeItem2 != null; treeItem2 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 1, (int)treeItem2))
+        {
+            int num = (int)hak(treeCtrl, treeItem2);
+
+            if (num > nIndexAdd)
+            {
+                hax(treeCtrl, treeItem2, 4, null, 0, 0, 0, 0, num + 1);
+            }
+        }
+    }
+
+    [return: NativeTypeName("_TREEITEM *")]
+    internal static unsafe _TREEITEM* dsx(CAppForPo4851Dlg* a, int nIndex)
+    {
+        _TREEITEM* treeItem2 = null;
+        CTreeCtrl* treeCtrl = &a->m_wndTree;
+        _TREEITEM* treeItem = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 0, 0);
+
+        for (treeItem = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 4, (int)treeItem); treeItem != null; treeItem = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 1, (int)treeItem))
+        {
+            if (nIndex <= (int)hak(treeCtrl, treeItem))
+            {
+                return treeItem2;
+            }
+
+            treeItem2 = treeItem;
+        }
+
+        return treeItem2;
+    }
+
+    internal static unsafe int dsy(CAppForPo4851Dlg* a, [NativeTypeName("UINT")] uint message, [NativeTypeName("WPARAM")] uint wParam, [NativeTypeName("LPARAM")] int lParam)
+    {
+        return hbx((CWnd*)a, message, wParam, lParam);
+    }
+
+    internal static unsafe void dtc(CAppForPo4851Dlg* a)
+    {
+    }
+
+    internal static unsafe void duj(CAppForPo4851Dlg* a, int nIndex)
+    {
+        // Clears the point list at nIndex on each chart that has that many curves; an index inside
+        // the curve count but beyond the array throws.
+        if ((a->m_nCountUpTemperatureCtl > nIndex) && (nIndex >= 0))
+        {
+            if (nIndex < a->m_anArrayUpRemperatureCtlType.m_nCount)
+            {
+                dve(&((dp*)a->m_anArrayUpRemperatureCtlType.m_pData)[nIndex]).Clear();
+            }
+            else
+            {
+                AfxThrowInvalidArgException();
+            }
+        }
+
+        if ((a->m_nCountDownRemperatureCtl > nIndex) && (nIndex >= 0))
+        {
+            if (nIndex < a->m_anArrayDownRemperatureCtlType.m_nCount)
+            {
+                dve(&((dp*)a->m_anArrayDownRemperatureCtlType.m_pData)[nIndex]).Clear();
+            }
+            else
+            {
+                AfxThrowInvalidArgException();
+            }
+        }
+    }
+
+    internal static unsafe void duu(CAppForPo4851Dlg* a, int bFlags)
+    {
+        a->m_bFlagsRefersh = bFlags;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool dvc([NativeTypeName("const ATL::CT<char>*")] cv* str1, [NativeTypeName("const ATL::CT<char>*")] cv* str2)
+    {
+        return gyu(str1, gys((el*)str2)) != 0;
+    }
+
+    /// <summary>
+    /// Computes the string length by hand; an empty string gives length 0.
+    /// </summary>
+    internal static unsafe std.ct* dku(std.ct* a, [NativeTypeName("const char *")] sbyte* _Ptr)
+    {
+        uint length = 0;
+
+        if (*_Ptr != 0)
+        {
+            sbyte* end = _Ptr;
+
+            do
+            {
+                end++;
+            }
+            while (*end != 0);
+
+            length = (uint)(end - _Ptr);
+        }
+
+        return dky(a, _Ptr, length);
+    }
+
+    internal static unsafe dp* dnu(dp* a, PointPairList t)
+    {
+        *(int*)(nint)a = (int)(nint)GCHandle.Alloc(t);
+        return a;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe PointPairList dvd(dp* a)
+    {
+        nint num = new IntPtr(*(int*)(nint)a);
+        // Reads the handle back from the slot; the slot must have been filled by dnu first.
+        return (PointPairList)((GCHandle)num).Target;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe PointPairList dve(dp* a)
+    {
+        nint num = new IntPtr(*(int*)(nint)a);
+        return (PointPairList)((GCHandle)num).Target;
+    }
+
+    internal static unsafe dq* dnv(dq* a, LineItem t)
+    {
+        *(int*)(nint)a = (int)(nint)GCHandle.Alloc(t);
+        return a;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe LineItem dvf(dq* a)
+    {
+        nint num = new IntPtr(*(int*)(nint)a);
+        return (LineItem)((GCHandle)num).Target;
+    }
+
+    internal static unsafe int dvh(et* a)
+    {
+        return a->m_nSize;
+    }
+
+    internal static unsafe void dvi(et* a)
+    {
+        // A count of -1 means every element from index 0.
+        doy(a, 0, -1);
+    }
+
+    internal static unsafe CRow_DB_WiFiSensor** dvj(et* a, int nIndex)
+    {
+        if ((nIndex >= 0) && (nIndex < a->m_nSize))
+        {
+            return &((CRow_DB_WiFiSensor**)a->m_pData)[nIndex];
+        }
+
+        AfxThrowInvalidArgException();
+        return null;
+    }
+
+    /// <summary>
+    /// Removes nCount elements starting at nIndex and closes the gap. Memory is not shrunk, only
+    /// m_nSize is lowered. Removing zero elements is allowed and leaves the array unchanged.
+    /// </summary>
+    internal static unsafe void dvl(et* a, int nIndex, int nCount)
+    {
+        int num = nIndex + nCount;
+
+        if ((nIndex >= 0) && (nCount >= 0))
+        {
+            // num >= nIndex and num >= nCount reject an nIndex + nCount that overflowed int; for
+            // example nIndex = int.MaxValue, nCount = 1 wraps negative and fails.
+            if (((num <= a->m_nSize) && (num >= nIndex)) && (num >= nCount))
+            {
+                int num2 = a->m_nSize - num;
+
+                if (num2 != 0)
+                {
+                    void* pData = (void*)a->m_pData;
+                    void* voidPtr2 = (void*)&((CRow_DB_WiFiSensor**)pData)[num];
+                    void* voidPtr3 = (void*)&((CRow_DB_WiFiSensor**)pData)[nIndex];
+
+                    // memmove_s is used because the source and destination ranges overlap when the
+                    // tail shifts down. Each element is a 4-byte pointer, so num2 * 4 is the byte
+                    // count, e.g. 3 remaining rows move 12 bytes.
+                    switch (memmove_s(voidPtr3, (nuint)(num2 * 4), voidPtr2, (nuint)(num2 * 4)))
+                    {
+                        case 0:
+                        // A result of 0x50 is treated the same as success.
+                        case 0x50:
+                            break;
+
+                        case 0x0C:
+                            AfxThrowMemoryException();
+                            break;
+
+                        case 0x16:
+                        case 0x22:
+                            AfxThrowInvalidArgException();
+                            break;
+
+                        default:
+                            AfxThrowInvalidArgException();
+                            break;
+                    }
+                }
+
+                a->m_nSize -= nCount;
+                return;
+            }
+        }
+
+        AfxThrowInvalidArgException();
+    }
+
+    internal static unsafe int dvm(fh* a)
+    {
+        return a->m_nSize;
+    }
+
+    internal static unsafe sbyte** dvn(fh* a, int nIndex)
+    {
+        if ((nIndex >= 0) && (nIndex < a->m_nSize))
+        {
+            return &((sbyte**)a->m_pData)[nIndex];
+        }
+
+        AfxThrowInvalidArgException();
+        return null;
+    }
+
+    internal static unsafe int dvp(di* a)
+    {
+        return a->m_nSize;
+    }
+
+    internal static unsafe void dvq(di* a)
+    {
+        dnl(a, 0, -1);
+    }
+
+    internal static unsafe int* dvr(di* a, int nIndex)
+    {
+        if ((nIndex >= 0) && (nIndex < a->m_nSize))
+        {
+            return &((int*)a->m_pData)[nIndex];
+        }
+
+        AfxThrowInvalidArgException();
+        return null;
+    }
+
+    internal static unsafe ZedGraphControl dvu(cu* a)
+    {
+        ZedGraphControl graphControl = null;
+
+        CWinFormsControlSite* controlSite = a->m_pWFControl;
+        if (controlSite != null)
+        {
+            graphControl = (ZedGraphControl)dxh(controlSite);
+        }
+
+        return graphControl;
+    }
+}

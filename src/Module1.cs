@@ -77,14 +77,14 @@ internal partial class Module1
 
         // The control is created in place of dialog item 1017 only if it has no window and
         // subclassing fails; failure to create it is fatal.
-        if ((((CWnd*)upTemperatureCtl)->m_hWnd == null) && (gzm((CWnd*)upTemperatureCtl) == null) && (dwo(upTemperatureCtl, 0, 1017, (int)pDX->m_pDlgWnd) == 0))
+        if ((((CWnd*)upTemperatureCtl)->m_hWnd == null) && (gzm((CWnd*)upTemperatureCtl) == null) && (dwo(upTemperatureCtl, 0, 1017, (nint)pDX->m_pDlgWnd) == 0))
         {
             AfxThrowNotSupportedException();
         }
 
         cu* upHumidityCtl = &a->m_wndUpHumidityCtl;
 
-        if ((((CWnd*)upHumidityCtl)->m_hWnd == null) && (gzm((CWnd*)upHumidityCtl) == null) && (dwo(upHumidityCtl, 0, 1018, (int)pDX->m_pDlgWnd) == 0))
+        if ((((CWnd*)upHumidityCtl)->m_hWnd == null) && (gzm((CWnd*)upHumidityCtl) == null) && (dwo(upHumidityCtl, 0, 1018, (nint)pDX->m_pDlgWnd) == 0))
         {
             AfxThrowNotSupportedException();
         }
@@ -807,9 +807,9 @@ internal partial class Module1
                     void* voidPtr3 = (void*)&((CRow_DB_WiFiSensor**)pData)[nIndex];
 
                     // memmove_s is used because the source and destination ranges overlap when the
-                    // tail shifts down. Each element is a 4-byte pointer, so num2 * 4 is the byte
-                    // count, e.g. 3 remaining rows move 12 bytes.
-                    switch (memmove_s(voidPtr3, (nuint)(num2 * 4), voidPtr2, (nuint)(num2 * 4)))
+                    // tail shifts down. Each element is a pointer, so num2 * pointer size is the byte
+                    // count, e.g. 3 remaining rows move 24 bytes on a 64-bit machine.
+                    switch (memmove_s(voidPtr3, (nuint)(num2 * sizeof(CRow_DB_WiFiSensor*)), voidPtr2, (nuint)(num2 * sizeof(CRow_DB_WiFiSensor*))))
                     {
                         case 0:
                         // A result of 0x50 is treated the same as success.

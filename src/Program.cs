@@ -1,0 +1,273 @@
+// The start and the dialogs' own members that src/Module1.cs calls: the dialogs' constructors and
+// templates, the main dialog's message map, OnInitDialog, its handlers and the sensor link's threads.
+using System;
+using System.Configuration;
+using System.Globalization;
+using System.IO;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Threading;
+using Microsoft.VisualC.MFC;
+using ZedGraph;
+
+internal partial class Module1
+{
+    private static unsafe void** dialogVtbl;
+    private static unsafe void** aboutVtbl;
+    private static unsafe AFX_MSGMAP* messageMap;
+
+    internal static readonly DLGTEMPLATE IDD_APPFORPO4851_DIALOG = new DLGTEMPLATE
+    {
+        cx = 800,
+        cy = 600,
+        caption = "Temperature and Humidity",
+        items = new[]
+        {
+            (1041, "tree", 0, 0, 200, 600, ""),
+            (1042, "static", 200, 0, 4, 600, ""),
+            (1017, "static", 204, 0, 596, 300, ""),
+            (1018, "static", 204, 300, 596, 300, ""),
+        },
+    };
+
+    internal static readonly DLGTEMPLATE IDD_ABOUTBOX = new DLGTEMPLATE
+    {
+        cx = 250,
+        cy = 100,
+        caption = "About",
+        items = new[] { (-1, "static", 20, 20, 210, 20, "Version 1.0"), (1, "button", 160, 60, 75, 25, "OK") },
+    };
+
+    [STAThread]
+    internal static unsafe int Main()
+    {
+        CAppForPo4851Dlg dlg;
+        dps(&dlg);
+        hcc((CWnd*)&dlg, IDD_APPFORPO4851_DIALOG);
+        return 0;
+    }
+
+    /// <summary>CAppForPo4851Dlg::CAppForPo4851Dlg.</summary>
+    internal static unsafe void dps(CAppForPo4851Dlg* a)
+    {
+        if (dialogVtbl == null)
+        {
+            dialogVtbl = (void**)@new((nuint)(5 * sizeof(void*)));
+            dialogVtbl[0] = (delegate*<CAppForPo4851Dlg*, CDataExchange*, void>)&dpw;
+            dialogVtbl[1] = (delegate*<CAppForPo4851Dlg*, int>)&dpz;
+            dialogVtbl[2] = (delegate*<CAppForPo4851Dlg*, tagMSG*, int>)&dqp;
+            dialogVtbl[3] = (delegate*<CAppForPo4851Dlg*, uint, uint, int, int>)&dsy;
+            dialogVtbl[4] = (delegate*<CAppForPo4851Dlg*, AFX_MSGMAP*>)&dpx;
+        }
+
+        *a = default;
+        a->vfptr = dialogVtbl;
+        // The splitter's right edge.
+        a->m_lLeftEdge = 204;
+    }
+
+    /// <summary>CAboutDlg::CAboutDlg.</summary>
+    internal static unsafe void dpp(CAboutDlg* a)
+    {
+        if (aboutVtbl == null)
+        {
+            aboutVtbl = (void**)@new((nuint)(5 * sizeof(void*)));
+            aboutVtbl[0] = (delegate*<CAboutDlg*, CDataExchange*, void>)&dpr;
+            aboutVtbl[1] = (delegate*<CWnd*, int>)&hcd;
+            aboutVtbl[2] = (delegate*<CDialogEx*, tagMSG*, int>)&hbh;
+            aboutVtbl[3] = (delegate*<CWnd*, uint, uint, int, int>)&hbx;
+            aboutVtbl[4] = (delegate*<CWnd*, AFX_MSGMAP*>)&hce;
+        }
+
+        *a = default;
+        a->vfptr = aboutVtbl;
+    }
+
+    /// <summary>CAppForPo4851Dlg::GetThisMessageMap: ON_WM_SIZE and ON_WM_TIMER.</summary>
+    internal static unsafe AFX_MSGMAP* dpy()
+    {
+        return (messageMap != null) ? messageMap : (messageMap = hcf(
+            new AFX_MSGMAP_ENTRY { nMessage = 5, pfn = (delegate*<CAppForPo4851Dlg*, uint, int, int>)&dqy },
+            new AFX_MSGMAP_ENTRY { nMessage = 0x113, pfn = (delegate*<CAppForPo4851Dlg*, uint, int, int>)&drd }));
+    }
+
+    /// <summary>CAppForPo4851Dlg::OnInitDialog: the charts, the sensor tree and a curve per sensor on
+    /// each chart, the sensor link and its two threads, and the timers.</summary>
+    internal static unsafe int dpz(CAppForPo4851Dlg* a)
+    {
+        hcd((CWnd*)a);
+        a->m_pUpRemperatureCtrl = a->m_wndUpRemperatureCtl.m_pWFControl;
+        a->m_pDownRemperatureCtrl = a->m_wndUpHumidityCtl.m_pWFControl;
+        dqt(a, dvu(&a->m_wndUpRemperatureCtl));
+        dqu(a, dvu(&a->m_wndUpHumidityCtl));
+
+        var settings = ConfigurationManager.AppSettings;
+        int count = int.Parse(settings["SensorCount"]);
+        a->m_bFlagsWiFiSensor = int.Parse(settings["WiFiSensor"]);
+        a->m_anArrayUpRemperatureCtlType = new ek { m_pData = @new((nuint)(count * sizeof(dp))), m_nCount = count };
+        a->m_anArrayDownRemperatureCtlType = new ek { m_pData = @new((nuint)(count * sizeof(dp))), m_nCount = count };
+        a->m_nCountUpTemperatureCtl = count;
+        a->m_nCountDownRemperatureCtl = count;
+
+        _TREEITEM* root;
+        fixed (char* text = "Sensors")
+        {
+            root = hal(&a->m_wndTree, text, null);
+        }
+
+        var colors = new ColorSymbolRotator();
+        for (int i = 0; i < count; i++)
+        {
+            string name = (i + 1).ToString("00");
+            fixed (char* text = name)
+            {
+                hax(&a->m_wndTree, hal(&a->m_wndTree, text, root), 4, null, 0, 0, 0, 0, i);
+            }
+
+            var color = colors.NextColor;
+            var temperatures = new PointPairList();
+            var humidities = new PointPairList();
+            drn(a).AddCurve(name, temperatures, color, SymbolType.None);
+            drm(a).AddCurve(name, humidities, color, SymbolType.None);
+            dnu(&((dp*)a->m_anArrayUpRemperatureCtlType.m_pData)[i], temperatures);
+            dnu(&((dp*)a->m_anArrayDownRemperatureCtlType.m_pData)[i], humidities);
+        }
+
+        try
+        {
+            var client = new TcpClient(settings["SensorHost"], int.Parse(settings["SensorPort"]));
+            dnw(&a->m_link, client.GetStream());
+            AfxBeginThread((delegate*<void*, uint>)&ThreadCheckReceiveData, a);
+            AfxBeginThread((delegate*<void*, uint>)&ThreadSendTimer, a);
+        }
+        catch (SocketException)
+        {
+            // No sensor answers: the window opens without readings.
+        }
+
+        drc(a);
+        return 1;
+    }
+
+    /// <summary>CAppForPo4851Dlg::OnSize: lays the charts out in the new client area.</summary>
+    internal static unsafe int dqy(CAppForPo4851Dlg* a, uint wParam, int lParam)
+    {
+        hbr((CWnd*)a);
+        var rcClient = new CRect { right = lParam & 0xFFFF, bottom = lParam >> 16 };
+        dqz(a, &rcClient);
+        return 0;
+    }
+
+    /// <summary>CAppForPo4851Dlg::OnTimer: timer 200 redraws the charts when readings came, timer 1
+    /// repaints the dialog.</summary>
+    internal static unsafe int drd(CAppForPo4851Dlg* a, uint wParam, int lParam)
+    {
+        if (wParam == 200 && a->m_bFlagsRefersh != 0)
+        {
+            dsi(a);
+            duu(a, 0);
+        }
+        else if (wParam == 1)
+        {
+            dsr(a);
+        }
+
+        return 0;
+    }
+
+    /// <summary>CAppForPo4851Dlg::CheckReceiveData: plots each answer line that dso passes on its
+    /// sensor's lists, until the link ends.</summary>
+    internal static unsafe void dtw(CAppForPo4851Dlg* a)
+    {
+        NetworkStream stream = dvg(&a->m_link);
+        sbyte* line = stackalloc sbyte[16];
+        int length = 0;
+
+        try
+        {
+            for (int ch = stream.ReadByte(); ch >= 0; ch = stream.ReadByte())
+            {
+                if (length < 16)
+                {
+                    line[length] = (sbyte)ch;
+                }
+
+                length++;
+                if (ch != 10)
+                {
+                    continue;
+                }
+
+                int wanted = (a->m_bFlagsWiFiSensor != 0) ? 13 : 16;
+                if (length == wanted && dso(a, line, a->m_bFlagsWiFiSensor) != 0)
+                {
+                    string[] fields = new string(line, 0, wanted - 2).Split(',');
+                    int index = (a->m_bFlagsWiFiSensor != 0) ? 0 : int.Parse(fields[0]) - 1;
+                    if (dsq(a, index) != null)
+                    {
+                        PointPairList temperatures = dve(&((dp*)a->m_anArrayUpRemperatureCtlType.m_pData)[index]);
+                        PointPairList humidities = dve(&((dp*)a->m_anArrayDownRemperatureCtlType.m_pData)[index]);
+                        temperatures.Add(temperatures.Count, double.Parse(fields[fields.Length - 2], CultureInfo.InvariantCulture));
+                        humidities.Add(humidities.Count, double.Parse(fields[fields.Length - 1], CultureInfo.InvariantCulture));
+                        duu(a, 1);
+                    }
+                }
+
+                length = 0;
+            }
+        }
+        catch (IOException)
+        {
+            // The link ended.
+        }
+    }
+
+    /// <summary>CAppForPo4851Dlg::SendTimer: every second one request per sensor, its number and CR LF,
+    /// until the link ends.</summary>
+    internal static unsafe void dtu(CAppForPo4851Dlg* a)
+    {
+        NetworkStream stream = dvg(&a->m_link);
+        int count = a->m_nCountUpTemperatureCtl;
+
+        try
+        {
+            while (true)
+            {
+                for (int i = 1; i <= count; i++)
+                {
+                    byte[] request = System.Text.Encoding.ASCII.GetBytes(i.ToString("00") + "\r\n");
+                    stream.Write(request, 0, request.Length);
+                }
+
+                Thread.Sleep(1000);
+            }
+        }
+        catch (IOException)
+        {
+            // The link ended.
+        }
+    }
+
+    /// <summary>CAppForPo4851Dlg::ShowAbout: the About box.</summary>
+    internal static unsafe void duw(CAppForPo4851Dlg* a)
+    {
+        CAboutDlg dlg;
+        dpp(&dlg);
+        hcc((CWnd*)&dlg, IDD_ABOUTBOX);
+        dpq(&dlg);
+    }
+
+    internal static unsafe en* dnw(en* a, NetworkStream t)
+    {
+        *(int*)(nint)a = (int)(nint)GCHandle.Alloc(t);
+        return a;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe NetworkStream dvg(en* a)
+    {
+        nint num = new IntPtr(*(int*)(nint)a);
+        return (NetworkStream)((GCHandle)num).Target;
+    }
+}

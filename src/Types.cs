@@ -1,0 +1,58 @@
+// The program's own types that src/Module1.cs uses.
+using System;
+using Microsoft.VisualC.MFC;
+
+[AttributeUsage(AttributeTargets.All)]
+internal sealed class NativeTypeNameAttribute : Attribute
+{
+    internal NativeTypeNameAttribute(string name)
+    {
+    }
+}
+
+/// <summary>The main dialog: the sensor tree beside the temperature and humidity charts.</summary>
+internal unsafe struct CAppForPo4851Dlg
+{
+    internal void** vfptr;
+    internal HWND__* m_hWnd;
+    internal cu m_wndUpRemperatureCtl;
+    internal cu m_wndUpHumidityCtl;
+    internal CTreeCtrl m_wndTree;
+    internal CWnd m_wndSplitter;
+    internal HICON__* m_hIcon;
+    internal CWinFormsControlSite* m_pUpRemperatureCtrl;
+    internal CWinFormsControlSite* m_pDownRemperatureCtrl;
+    internal int m_lLeftEdge;
+    internal int m_bFlagsRefersh;
+    internal int m_bDown;
+    internal int m_nDis;
+    internal int m_nCountUpTemperatureCtl;
+    internal int m_nCountDownRemperatureCtl;
+    internal ek m_anArrayUpRemperatureCtlType;
+    internal ek m_anArrayDownRemperatureCtlType;
+    internal int m_bFlagsWiFiSensor;
+    internal en m_link;
+}
+
+internal unsafe struct CAboutDlg
+{
+    internal void** vfptr;
+    internal HWND__* m_hWnd;
+}
+
+internal struct CRow_DB_WiFiSensor
+{
+}
+
+/// <summary>One chart's point lists: a dp (gcroot&lt;PointPairList&gt;) per sensor.</summary>
+internal unsafe struct ek
+{
+    internal void* m_pData;
+    internal int m_nCount;
+}
+
+/// <summary>gcroot&lt;NetworkStream&gt;: the sensor link.</summary>
+internal struct en
+{
+    internal int handle;
+}

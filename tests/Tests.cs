@@ -53,6 +53,16 @@ public unsafe class Tests
     private static string Points(ek* chart, int sensor) =>
         string.Join(" ", Module1.dve(&((dp*)chart->m_pData)[sensor]).Select(p => FormattableString.Invariant($"{p.X}:{p.Y}")));
 
+    /// <summary>Runs the dialog's loop until done, for five seconds at most.</summary>
+    private static void Pump(Func<bool> done)
+    {
+        for (int i = 0; i < 100 && !done(); i++)
+        {
+            Application.DoEvents();
+            Thread.Sleep(50);
+        }
+    }
+
     private static bool Key(DialogForm form, nint hWnd, int message, int key)
     {
         Message m = Message.Create(hWnd, message, (nint)key, (nint)0);
@@ -71,7 +81,8 @@ public unsafe class Tests
             Assert.Equal(("Temperature", -40.0, 80.0, 3), (up.Title.Text, up.YAxis.Scale.Min, up.YAxis.Scale.Max, up.CurveList.Count));
             Assert.Equal(("Humidity", 0.0, 100.0, 3), (down.Title.Text, down.YAxis.Scale.Min, down.YAxis.Scale.Max, down.CurveList.Count));
             Assert.Same(down.CurveList[2].Points, Module1.dve(&((dp*)a->m_anArrayDownRemperatureCtlType.m_pData)[2]));
-            // drc's 200 ms timer has redrawn the charts and cleared the flag.
+            // drc's 200 ms timer redraws the charts and clears the flag.
+            Pump(() => a->m_bFlagsRefersh == 0);
             Assert.Equal(0, a->m_bFlagsRefersh);
 
             form.ClientSize = new Size(1000, 700);
@@ -128,11 +139,7 @@ public unsafe class Tests
         Run((a, form) =>
         {
             Assert.True(device.Wait(5000));
-            for (int i = 0; i < 100 && (Points(&a->m_anArrayDownRemperatureCtlType, 1).Length < 9 || a->m_bFlagsRefersh != 0); i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(50);
-            }
+            Pump(() => Points(&a->m_anArrayDownRemperatureCtlType, 1).Length == 9 && a->m_bFlagsRefersh == 0);
 
             Assert.Equal(new[] { "01\r\n", "02\r\n", "03\r\n", "01\r\n", "02\r\n", "03\r\n" }, requests);
             Assert.Equal(new[] { "0:23.5", "0:24.5 1:30", "" }, Enumerable.Range(0, 3).Select(i => Points(&a->m_anArrayUpRemperatureCtlType, i)));

@@ -13,9 +13,9 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dpi([NativeTypeName("const ATL::CT<char>*")] cv* str1, [NativeTypeName("const ATL::CT<char>*")] cv* str2)
+    internal static unsafe bool dpi([NativeTypeName("const ATL::CStringT<char>*")] CStringT* str1, [NativeTypeName("const ATL::CStringT<char>*")] CStringT* str2)
     {
-        return gyu(str1, gys((el*)str2)) == 0;
+        return gyu(str1, gys((CSimpleStringT*)str2)) == 0;
     }
 
     internal static unsafe sbyte* dpj([NativeTypeName("const char *")] sbyte* _Val)
@@ -34,7 +34,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dpi([NativeTypeName("const ATL::CT<char>*")] cv* str1, char* psz2)
+    internal static unsafe bool dpi([NativeTypeName("const ATL::CStringT<char>*")] CStringT* str1, char* psz2)
     {
         return gyu(str1, psz2) == 0;
     }
@@ -73,7 +73,7 @@ internal partial class Module1
 
     internal static unsafe void dpw(CAppForPo4851Dlg* a, CDataExchange* pDX)
     {
-        cu* upTemperatureCtl = &a->m_wndUpRemperatureCtl;
+        CWinFormsControl_ZedGraphControl* upTemperatureCtl = &a->m_wndUpRemperatureCtl;
 
         // The control is created in place of dialog item 1017 only if it has no window and
         // subclassing fails; failure to create it is fatal.
@@ -82,7 +82,7 @@ internal partial class Module1
             AfxThrowNotSupportedException();
         }
 
-        cu* upHumidityCtl = &a->m_wndUpHumidityCtl;
+        CWinFormsControl_ZedGraphControl* upHumidityCtl = &a->m_wndUpHumidityCtl;
 
         if ((((CWnd*)upHumidityCtl)->m_hWnd == null) && (gzm((CWnd*)upHumidityCtl) == null) && (dwo(upHumidityCtl, 0, 1018, (nint)pDX->m_pDlgWnd) == 0))
         {
@@ -673,7 +673,7 @@ internal partial class Module1
         {
             if (nIndex < a->m_anArrayUpRemperatureCtlType.m_nCount)
             {
-                dve(&((dp*)a->m_anArrayUpRemperatureCtlType.m_pData)[nIndex]).Clear();
+                dve(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[nIndex]).Clear();
             }
             else
             {
@@ -685,7 +685,7 @@ internal partial class Module1
         {
             if (nIndex < a->m_anArrayDownRemperatureCtlType.m_nCount)
             {
-                dve(&((dp*)a->m_anArrayDownRemperatureCtlType.m_pData)[nIndex]).Clear();
+                dve(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[nIndex]).Clear();
             }
             else
             {
@@ -700,15 +700,15 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dvc([NativeTypeName("const ATL::CT<char>*")] cv* str1, [NativeTypeName("const ATL::CT<char>*")] cv* str2)
+    internal static unsafe bool dvc([NativeTypeName("const ATL::CStringT<char>*")] CStringT* str1, [NativeTypeName("const ATL::CStringT<char>*")] CStringT* str2)
     {
-        return gyu(str1, gys((el*)str2)) != 0;
+        return gyu(str1, gys((CSimpleStringT*)str2)) != 0;
     }
 
     /// <summary>
     /// Computes the string length by hand; an empty string gives length 0.
     /// </summary>
-    internal static unsafe std.ct* dku(std.ct* a, [NativeTypeName("const char *")] sbyte* _Ptr)
+    internal static unsafe std.basic_string* dku(std.basic_string* a, [NativeTypeName("const char *")] sbyte* _Ptr)
     {
         uint length = 0;
 
@@ -728,14 +728,14 @@ internal partial class Module1
         return dky(a, _Ptr, length);
     }
 
-    internal static unsafe dp* dnu(dp* a, PointPairList t)
+    internal static unsafe gcroot_PointPairList* dnu(gcroot_PointPairList* a, PointPairList t)
     {
         *(int*)(nint)a = (int)(nint)GCHandle.Alloc(t);
         return a;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe PointPairList dvd(dp* a)
+    internal static unsafe PointPairList dvd(gcroot_PointPairList* a)
     {
         nint num = new IntPtr(*(int*)(nint)a);
         // Reads the handle back from the slot; the slot must have been filled by dnu first.
@@ -743,37 +743,37 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe PointPairList dve(dp* a)
+    internal static unsafe PointPairList dve(gcroot_PointPairList* a)
     {
         nint num = new IntPtr(*(int*)(nint)a);
         return (PointPairList)((GCHandle)num).Target;
     }
 
-    internal static unsafe dq* dnv(dq* a, LineItem t)
+    internal static unsafe gcroot_LineItem* dnv(gcroot_LineItem* a, LineItem t)
     {
         *(int*)(nint)a = (int)(nint)GCHandle.Alloc(t);
         return a;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe LineItem dvf(dq* a)
+    internal static unsafe LineItem dvf(gcroot_LineItem* a)
     {
         nint num = new IntPtr(*(int*)(nint)a);
         return (LineItem)((GCHandle)num).Target;
     }
 
-    internal static unsafe int dvh(et* a)
+    internal static unsafe int dvh(CArray_CRow_DB_WiFiSensorPtr* a)
     {
         return a->m_nSize;
     }
 
-    internal static unsafe void dvi(et* a)
+    internal static unsafe void dvi(CArray_CRow_DB_WiFiSensorPtr* a)
     {
         // A count of -1 means every element from index 0.
         doy(a, 0, -1);
     }
 
-    internal static unsafe CRow_DB_WiFiSensor** dvj(et* a, int nIndex)
+    internal static unsafe CRow_DB_WiFiSensor** dvj(CArray_CRow_DB_WiFiSensorPtr* a, int nIndex)
     {
         if ((nIndex >= 0) && (nIndex < a->m_nSize))
         {
@@ -788,7 +788,7 @@ internal partial class Module1
     /// Removes nCount elements starting at nIndex and closes the gap. Memory is not shrunk, only
     /// m_nSize is lowered. Removing zero elements is allowed and leaves the array unchanged.
     /// </summary>
-    internal static unsafe void dvl(et* a, int nIndex, int nCount)
+    internal static unsafe void dvl(CArray_CRow_DB_WiFiSensorPtr* a, int nIndex, int nCount)
     {
         int num = nIndex + nCount;
 
@@ -839,12 +839,12 @@ internal partial class Module1
         AfxThrowInvalidArgException();
     }
 
-    internal static unsafe int dvm(fh* a)
+    internal static unsafe int dvm(CArray_charPtr* a)
     {
         return a->m_nSize;
     }
 
-    internal static unsafe sbyte** dvn(fh* a, int nIndex)
+    internal static unsafe sbyte** dvn(CArray_charPtr* a, int nIndex)
     {
         if ((nIndex >= 0) && (nIndex < a->m_nSize))
         {
@@ -855,17 +855,17 @@ internal partial class Module1
         return null;
     }
 
-    internal static unsafe int dvp(di* a)
+    internal static unsafe int dvp(CArray_int* a)
     {
         return a->m_nSize;
     }
 
-    internal static unsafe void dvq(di* a)
+    internal static unsafe void dvq(CArray_int* a)
     {
         dnl(a, 0, -1);
     }
 
-    internal static unsafe int* dvr(di* a, int nIndex)
+    internal static unsafe int* dvr(CArray_int* a, int nIndex)
     {
         if ((nIndex >= 0) && (nIndex < a->m_nSize))
         {
@@ -876,7 +876,7 @@ internal partial class Module1
         return null;
     }
 
-    internal static unsafe ZedGraphControl dvu(cu* a)
+    internal static unsafe ZedGraphControl dvu(CWinFormsControl_ZedGraphControl* a)
     {
         ZedGraphControl graphControl = null;
 

@@ -105,8 +105,8 @@ internal partial class Module1
         var settings = ConfigurationManager.AppSettings;
         int count = int.Parse(settings["SensorCount"]);
         a->m_bFlagsWiFiSensor = int.Parse(settings["WiFiSensor"]);
-        a->m_anArrayUpRemperatureCtlType = new ek { m_pData = @new((nuint)(count * sizeof(dp))), m_nCount = count };
-        a->m_anArrayDownRemperatureCtlType = new ek { m_pData = @new((nuint)(count * sizeof(dp))), m_nCount = count };
+        a->m_anArrayUpRemperatureCtlType = new PointPairListArray { m_pData = @new((nuint)(count * sizeof(gcroot_PointPairList))), m_nCount = count };
+        a->m_anArrayDownRemperatureCtlType = new PointPairListArray { m_pData = @new((nuint)(count * sizeof(gcroot_PointPairList))), m_nCount = count };
         a->m_nCountUpTemperatureCtl = count;
         a->m_nCountDownRemperatureCtl = count;
 
@@ -130,8 +130,8 @@ internal partial class Module1
             var humidities = new PointPairList();
             drn(a).AddCurve(name, temperatures, color, SymbolType.None);
             drm(a).AddCurve(name, humidities, color, SymbolType.None);
-            dnu(&((dp*)a->m_anArrayUpRemperatureCtlType.m_pData)[i], temperatures);
-            dnu(&((dp*)a->m_anArrayDownRemperatureCtlType.m_pData)[i], humidities);
+            dnu(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[i], temperatures);
+            dnu(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[i], humidities);
         }
 
         try
@@ -206,8 +206,8 @@ internal partial class Module1
                     int index = (a->m_bFlagsWiFiSensor != 0) ? 0 : int.Parse(fields[0]) - 1;
                     if (dsq(a, index) != null)
                     {
-                        PointPairList temperatures = dve(&((dp*)a->m_anArrayUpRemperatureCtlType.m_pData)[index]);
-                        PointPairList humidities = dve(&((dp*)a->m_anArrayDownRemperatureCtlType.m_pData)[index]);
+                        PointPairList temperatures = dve(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[index]);
+                        PointPairList humidities = dve(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[index]);
                         temperatures.Add(temperatures.Count, double.Parse(fields[fields.Length - 2], CultureInfo.InvariantCulture));
                         humidities.Add(humidities.Count, double.Parse(fields[fields.Length - 1], CultureInfo.InvariantCulture));
                         duu(a, 1);
@@ -258,14 +258,14 @@ internal partial class Module1
         dpq(&dlg);
     }
 
-    internal static unsafe en* dnw(en* a, NetworkStream t)
+    internal static unsafe gcroot_NetworkStream* dnw(gcroot_NetworkStream* a, NetworkStream t)
     {
         *(int*)(nint)a = (int)(nint)GCHandle.Alloc(t);
         return a;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe NetworkStream dvg(en* a)
+    internal static unsafe NetworkStream dvg(gcroot_NetworkStream* a)
     {
         nint num = new IntPtr(*(int*)(nint)a);
         return (NetworkStream)((GCHandle)num).Target;

@@ -15,8 +15,8 @@ internal unsafe struct CAppForPo4851Dlg
 {
     internal void** vfptr;
     internal HWND__* m_hWnd;
-    internal cu m_wndUpRemperatureCtl;
-    internal cu m_wndUpHumidityCtl;
+    internal CWinFormsControl_ZedGraphControl m_wndUpRemperatureCtl;
+    internal CWinFormsControl_ZedGraphControl m_wndUpHumidityCtl;
     internal CTreeCtrl m_wndTree;
     internal CWnd m_wndSplitter;
     internal HICON__* m_hIcon;
@@ -28,10 +28,10 @@ internal unsafe struct CAppForPo4851Dlg
     internal int m_nDis;
     internal int m_nCountUpTemperatureCtl;
     internal int m_nCountDownRemperatureCtl;
-    internal ek m_anArrayUpRemperatureCtlType;
-    internal ek m_anArrayDownRemperatureCtlType;
+    internal PointPairListArray m_anArrayUpRemperatureCtlType;
+    internal PointPairListArray m_anArrayDownRemperatureCtlType;
     internal int m_bFlagsWiFiSensor;
-    internal en m_link;
+    internal gcroot_NetworkStream m_link;
 }
 
 internal unsafe struct CAboutDlg
@@ -44,15 +44,15 @@ internal struct CRow_DB_WiFiSensor
 {
 }
 
-/// <summary>One chart's point lists: a dp (gcroot&lt;PointPairList&gt;) per sensor.</summary>
-internal unsafe struct ek
+/// <summary>One chart's point lists: a gcroot&lt;PointPairList&gt; per sensor.</summary>
+internal unsafe struct PointPairListArray
 {
     internal void* m_pData;
     internal int m_nCount;
 }
 
 /// <summary>gcroot&lt;NetworkStream&gt;: the sensor link.</summary>
-internal struct en
+internal struct gcroot_NetworkStream
 {
     internal int handle;
 }

@@ -233,7 +233,7 @@ internal partial class Module1
 
     /// <summary>CWinFormsControl::CreateManagedControl: a ZedGraphControl takes the place and bounds of
     /// the parent's item nPlaceholderID; 0 when there is no such item.</summary>
-    internal static unsafe int dwo(cu* a, uint dwStyle, int nPlaceholderID, nint pParentWnd)
+    internal static unsafe int dwo(CWinFormsControl_ZedGraphControl* a, uint dwStyle, int nPlaceholderID, nint pParentWnd)
     {
         Control placeholder = DialogForm.Item((nint)((CWnd*)pParentWnd)->m_hWnd, nPlaceholderID);
 
@@ -303,19 +303,19 @@ internal partial class Module1
     }
 
     /// <summary>CStringT::Compare, ordinal.</summary>
-    internal static unsafe int gyu(cv* a, char* psz)
+    internal static unsafe int gyu(CStringT* a, char* psz)
     {
         return string.CompareOrdinal(new string(a->m_pszData), new string(psz));
     }
 
     /// <summary>CSimpleStringT::GetString.</summary>
-    internal static unsafe char* gys(el* a)
+    internal static unsafe char* gys(CSimpleStringT* a)
     {
         return a->m_pszData;
     }
 
     /// <summary>std::string::assign: a copy of the n bytes at p and a 0.</summary>
-    internal static unsafe std.ct* dky(std.ct* a, sbyte* p, uint n)
+    internal static unsafe std.basic_string* dky(std.basic_string* a, sbyte* p, uint n)
     {
         var copy = (sbyte*)@new(n + 1);
         Buffer.MemoryCopy(p, copy, n + 1, n);
@@ -325,7 +325,7 @@ internal partial class Module1
     }
 
     /// <summary>CArray&lt;CRow_DB_WiFiSensor*&gt;::SetSize: size 0 frees the data.</summary>
-    internal static unsafe void doy(et* a, int nNewSize, int nGrowBy)
+    internal static unsafe void doy(CArray_CRow_DB_WiFiSensorPtr* a, int nNewSize, int nGrowBy)
     {
         delete(a->m_pData);
         a->m_pData = null;
@@ -333,7 +333,7 @@ internal partial class Module1
     }
 
     /// <summary>CArray&lt;int&gt;::SetSize: size 0 frees the data.</summary>
-    internal static unsafe void dnl(di* a, int nNewSize, int nGrowBy)
+    internal static unsafe void dnl(CArray_int* a, int nNewSize, int nGrowBy)
     {
         delete(a->m_pData);
         a->m_pData = null;

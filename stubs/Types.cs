@@ -16,22 +16,22 @@ internal unsafe struct tagMSG
 }
 
 /// <summary>gcroot&lt;PointPairList&gt;: the GC handle's 32-bit slot.</summary>
-internal struct dp { internal int handle; }
+internal struct gcroot_PointPairList { internal int handle; }
 
 /// <summary>gcroot&lt;LineItem&gt;: the GC handle's 32-bit slot.</summary>
-internal struct dq { internal int handle; }
+internal struct gcroot_LineItem { internal int handle; }
 
 /// <summary>CArray&lt;CRow_DB_WiFiSensor*&gt;.</summary>
-internal unsafe struct et { internal void* m_pData; internal int m_nSize; }
+internal unsafe struct CArray_CRow_DB_WiFiSensorPtr { internal void* m_pData; internal int m_nSize; }
 
 /// <summary>CArray&lt;char*&gt;.</summary>
-internal unsafe struct fh { internal void* m_pData; internal int m_nSize; }
+internal unsafe struct CArray_charPtr { internal void* m_pData; internal int m_nSize; }
 
 /// <summary>CArray&lt;int&gt;.</summary>
-internal unsafe struct di { internal void* m_pData; internal int m_nSize; }
+internal unsafe struct CArray_int { internal void* m_pData; internal int m_nSize; }
 
 /// <summary>CWinFormsControl&lt;ZedGraphControl&gt;: a CWnd with the site of its managed control.</summary>
-internal unsafe struct cu
+internal unsafe struct CWinFormsControl_ZedGraphControl
 {
     internal void** vfptr;
     internal HWND__* m_hWnd;
@@ -41,16 +41,16 @@ internal unsafe struct cu
 namespace std
 {
     /// <summary>std::string.</summary>
-    internal unsafe struct ct { internal sbyte* _Bx; internal uint _Mysize; }
+    internal unsafe struct basic_string { internal sbyte* _Bx; internal uint _Mysize; }
 }
 
 namespace ATL
 {
     /// <summary>CStringT&lt;char&gt;.</summary>
-    internal unsafe struct cv { internal char* m_pszData; }
+    internal unsafe struct CStringT { internal char* m_pszData; }
 
     /// <summary>CSimpleStringT&lt;char&gt;.</summary>
-    internal unsafe struct el { internal char* m_pszData; }
+    internal unsafe struct CSimpleStringT { internal char* m_pszData; }
 }
 
 namespace Microsoft.VisualC.MFC

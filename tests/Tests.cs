@@ -50,8 +50,8 @@ public unsafe class Tests
     private static TreeNodeCollection Sensors(CAppForPo4851Dlg* a) =>
         ((TreeView)Control.FromHandle((nint)a->m_wndTree.m_hWnd)).Nodes[0].Nodes;
 
-    private static string Points(ek* chart, int sensor) =>
-        string.Join(" ", Module1.dve(&((dp*)chart->m_pData)[sensor]).Select(p => FormattableString.Invariant($"{p.X}:{p.Y}")));
+    private static string Points(PointPairListArray* chart, int sensor) =>
+        string.Join(" ", Module1.dve(&((gcroot_PointPairList*)chart->m_pData)[sensor]).Select(p => FormattableString.Invariant($"{p.X}:{p.Y}")));
 
     /// <summary>Runs the dialog's loop until done, for five seconds at most.</summary>
     private static void Pump(Func<bool> done)
@@ -80,7 +80,7 @@ public unsafe class Tests
             GraphPane up = Module1.drn(a), down = Module1.drm(a);
             Assert.Equal(("Temperature", -40.0, 80.0, 3), (up.Title.Text, up.YAxis.Scale.Min, up.YAxis.Scale.Max, up.CurveList.Count));
             Assert.Equal(("Humidity", 0.0, 100.0, 3), (down.Title.Text, down.YAxis.Scale.Min, down.YAxis.Scale.Max, down.CurveList.Count));
-            Assert.Same(down.CurveList[2].Points, Module1.dve(&((dp*)a->m_anArrayDownRemperatureCtlType.m_pData)[2]));
+            Assert.Same(down.CurveList[2].Points, Module1.dve(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[2]));
             // drc's 200 ms timer redraws the charts and clears the flag.
             Pump(() => a->m_bFlagsRefersh == 0);
             Assert.Equal(0, a->m_bFlagsRefersh);
@@ -166,8 +166,8 @@ public unsafe class Tests
             Assert.Equal((long)sensors[1].Handle, (long)Module1.dsx(a, 1));
             Assert.Equal((long)sensors[2].Handle, (long)Module1.dsx(a, 5));
 
-            Module1.dve(&((dp*)a->m_anArrayUpRemperatureCtlType.m_pData)[1]).Add(0, 20);
-            Module1.dve(&((dp*)a->m_anArrayDownRemperatureCtlType.m_pData)[1]).Add(0, 50);
+            Module1.dve(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[1]).Add(0, 20);
+            Module1.dve(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[1]).Add(0, 50);
             Module1.duj(a, 1);
             Assert.Equal("", Points(&a->m_anArrayUpRemperatureCtlType, 1) + Points(&a->m_anArrayDownRemperatureCtlType, 1));
             a->m_nCountUpTemperatureCtl = 4;
@@ -206,8 +206,8 @@ public unsafe class Tests
             rows[i] = (CRow_DB_WiFiSensor*)((i << 32) + i);
         }
 
-        et* array = stackalloc et[1];
-        *array = new et { m_pData = rows, m_nSize = 5 };
+        CArray_CRow_DB_WiFiSensorPtr* array = stackalloc CArray_CRow_DB_WiFiSensorPtr[1];
+        *array = new CArray_CRow_DB_WiFiSensorPtr { m_pData = rows, m_nSize = 5 };
         Module1.dvl(array, 1, 2);
         Module1.dvl(array, 0, 0);
         Assert.Equal(3, array->m_nSize);

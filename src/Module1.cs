@@ -15,7 +15,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool dpi([NativeTypeName("const ATL::CStringT<char>*")] CStringT* str1, [NativeTypeName("const ATL::CStringT<char>*")] CStringT* str2)
     {
-        return gyu(str1, gys((CSimpleStringT*)str2)) == 0;
+        return Compare(str1, GetString((CSimpleStringT*)str2)) == 0;
     }
 
     internal static unsafe sbyte* dpj([NativeTypeName("const char *")] sbyte* _Val)
@@ -36,7 +36,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool dpi([NativeTypeName("const ATL::CStringT<char>*")] CStringT* str1, char* psz2)
     {
-        return gyu(str1, psz2) == 0;
+        return Compare(str1, psz2) == 0;
     }
 
     internal static unsafe void dpn(void* p)
@@ -64,7 +64,7 @@ internal partial class Module1
 
     internal static unsafe void dpq(CAboutDlg* a)
     {
-        djt((CDialogEx*)a);
+        Destruct((CDialogEx*)a);
     }
 
     internal static unsafe void dpr(CAboutDlg* a, CDataExchange* pDX)
@@ -77,14 +77,14 @@ internal partial class Module1
 
         // The control is created in place of dialog item 1017 only if it has no window and
         // subclassing fails; failure to create it is fatal.
-        if ((((CWnd*)upTemperatureCtl)->m_hWnd == null) && (gzm((CWnd*)upTemperatureCtl) == null) && (dwo(upTemperatureCtl, 0, 1017, (nint)pDX->m_pDlgWnd) == 0))
+        if ((((CWnd*)upTemperatureCtl)->m_hWnd == null) && (GetControlUnknown((CWnd*)upTemperatureCtl) == null) && (CreateManagedControl(upTemperatureCtl, 0, 1017, (nint)pDX->m_pDlgWnd) == 0))
         {
             AfxThrowNotSupportedException();
         }
 
         CWinFormsControl_ZedGraphControl* upHumidityCtl = &a->m_wndUpHumidityCtl;
 
-        if ((((CWnd*)upHumidityCtl)->m_hWnd == null) && (gzm((CWnd*)upHumidityCtl) == null) && (dwo(upHumidityCtl, 0, 1018, (nint)pDX->m_pDlgWnd) == 0))
+        if ((((CWnd*)upHumidityCtl)->m_hWnd == null) && (GetControlUnknown((CWnd*)upHumidityCtl) == null) && (CreateManagedControl(upHumidityCtl, 0, 1018, (nint)pDX->m_pDlgWnd) == 0))
         {
             AfxThrowNotSupportedException();
         }
@@ -105,18 +105,18 @@ internal partial class Module1
 
     internal static unsafe void dqk(CAppForPo4851Dlg* a, [NativeTypeName("UINT")] uint nFlags, CPoint point)
     {
-        hbr((CWnd*)a);
+        Default((CWnd*)a);
     }
 
     [return: NativeTypeName("HBRUSH")]
     internal static unsafe HBRUSH__* dqn(CAppForPo4851Dlg* a, CDC* pDC, CWnd* pWnd, [NativeTypeName("UINT")] uint nCtlColor)
     {
-        return hbi((CDialogEx*)a, pDC, pWnd, nCtlColor);
+        return OnCtlColor((CDialogEx*)a, pDC, pWnd, nCtlColor);
     }
 
     internal static unsafe void dqo(CAppForPo4851Dlg* a, CWnd* pNewWnd)
     {
-        hbr((CWnd*)a);
+        Default((CWnd*)a);
     }
 
     /// <summary>
@@ -156,12 +156,12 @@ internal partial class Module1
             }
         }
 
-        return hbh((CDialogEx*)a, pMsg);
+        return PreTranslateMessage((CDialogEx*)a, pMsg);
     }
 
     internal static unsafe void dqq(CAppForPo4851Dlg* a)
     {
-        hbr((CWnd*)a);
+        Default((CWnd*)a);
     }
 
     internal static unsafe void dqr(CAppForPo4851Dlg* a)
@@ -181,7 +181,7 @@ internal partial class Module1
 
         if (controlSite != null)
         {
-            graphControl = (ZedGraphControl)dxh(controlSite);
+            graphControl = (ZedGraphControl)GetControl(controlSite);
         }
 
         graphControl.IsShowContextMenu = false;
@@ -208,7 +208,7 @@ internal partial class Module1
 
         if (controlSite != null)
         {
-            graphControl = (ZedGraphControl)dxh(controlSite);
+            graphControl = (ZedGraphControl)GetControl(controlSite);
         }
 
         graphControl.IsShowContextMenu = false;
@@ -271,7 +271,7 @@ internal partial class Module1
         // either direction, avoiding zero or negative chart sizes.
         if ((a != null) && (((a->m_hWnd != null) && ((rcClient->right - rcClient->left) > 10)) && ((rcClient->bottom - rcClient->top) > 10)))
         {
-            int num = guk((int)a->m_lLeftEdge);
+            int num = ToPixels((int)a->m_lLeftEdge);
             int right = rcClient->right;
             int num3 = rcClient->bottom - rcClient->top;
             int num4 = rcClient->bottom;
@@ -279,8 +279,8 @@ internal partial class Module1
 
             // Charts sit to the right of the left edge and split the height evenly, e.g. with a
             // 600-high client the first takes 0-300 and the second 300-600.
-            eod((CWnd*)&a->m_wndUpRemperatureCtl, num, 0, num2, num3 / 2, 1);
-            eod((CWnd*)&a->m_wndUpHumidityCtl, num, num3 / 2, num2, num4 - (num3 / 2), 1);
+            MoveWindow((CWnd*)&a->m_wndUpRemperatureCtl, num, 0, num2, num3 / 2, 1);
+            MoveWindow((CWnd*)&a->m_wndUpHumidityCtl, num, num3 / 2, num2, num4 - (num3 / 2), 1);
         }
     }
 
@@ -301,7 +301,7 @@ internal partial class Module1
 
         if (controlSite != null)
         {
-            graphControl = (ZedGraphControl)dxh(controlSite);
+            graphControl = (ZedGraphControl)GetControl(controlSite);
         }
 
         return graphControl.GraphPane;
@@ -314,7 +314,7 @@ internal partial class Module1
 
         if (controlSite != null)
         {
-            graphControl = (ZedGraphControl)dxh(controlSite);
+            graphControl = (ZedGraphControl)GetControl(controlSite);
         }
 
         return graphControl.GraphPane;
@@ -322,17 +322,17 @@ internal partial class Module1
 
     internal static unsafe void drq(CAppForPo4851Dlg* a, [NativeTypeName("UINT")] uint nState, CWnd* pWndOther, int bMinimized)
     {
-        haw((CDialogEx*)a, nState, pWndOther, bMinimized);
+        OnActivate((CDialogEx*)a, nState, pWndOther, bMinimized);
     }
 
     internal static unsafe int drr(CAppForPo4851Dlg* a, [NativeTypeName("WPARAM")] uint wParam, [NativeTypeName("LPARAM")] int lParam, int* pResult)
     {
-        return hbw((CWnd*)a, wParam, lParam, pResult);
+        return OnNotify((CWnd*)a, wParam, lParam, pResult);
     }
 
     internal static unsafe int drs(CAppForPo4851Dlg* a, CPoint point)
     {
-        return hbr((CWnd*)a);
+        return Default((CWnd*)a);
     }
 
     internal static unsafe void drw(CAppForPo4851Dlg* a, CCmdUI* pCmdUI)
@@ -360,7 +360,7 @@ internal partial class Module1
 
         if (controlSite != null)
         {
-            graphControl = (ZedGraphControl)dxh(controlSite);
+            graphControl = (ZedGraphControl)GetControl(controlSite);
         }
 
         // AxisChange must come before Invalidate so that the repaint uses rescaled axes.
@@ -372,7 +372,7 @@ internal partial class Module1
 
         if (controlSite2 != null)
         {
-            graphControl2 = (ZedGraphControl)dxh(controlSite2);
+            graphControl2 = (ZedGraphControl)GetControl(controlSite2);
         }
 
         graphControl2.AxisChange();
@@ -579,7 +579,7 @@ internal partial class Module1
 
         for (treeItem = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 4, (int)treeItem); treeItem != null; treeItem = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 1, (int)treeItem))
         {
-            if (nData == (int)hak(treeCtrl, treeItem))
+            if (nData == (int)GetItemData(treeCtrl, treeItem))
             {
                 return treeItem;
             }
@@ -606,12 +606,12 @@ internal partial class Module1
 
         for (_TREEITEM* treeItem2 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 4, (int)treeItem1); treeItem2 != null; treeItem2 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 1, (int)treeItem2))
         {
-            int num = (int)hak(treeCtrl, treeItem2);
+            int num = (int)GetItemData(treeCtrl, treeItem2);
 
             if (num > nIndexDel)
             {
                 // Mask 4 is TVIF_PARAM, so only the item's data value is rewritten.
-                hax(treeCtrl, treeItem2, 4, null, 0, 0, 0, 0, num - 1);
+                SetItem(treeCtrl, treeItem2, 4, null, 0, 0, 0, 0, num - 1);
             }
         }
     }
@@ -627,11 +627,11 @@ internal partial class Module1
 
         for (_TREEITEM* treeItem2 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 4, (int)treeItem1); treeItem2 != null; treeItem2 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 1, (int)treeItem2))
         {
-            int num = (int)hak(treeCtrl, treeItem2);
+            int num = (int)GetItemData(treeCtrl, treeItem2);
 
             if (num > nIndexAdd)
             {
-                hax(treeCtrl, treeItem2, 4, null, 0, 0, 0, 0, num + 1);
+                SetItem(treeCtrl, treeItem2, 4, null, 0, 0, 0, 0, num + 1);
             }
         }
     }
@@ -645,7 +645,7 @@ internal partial class Module1
 
         for (treeItem = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 4, (int)treeItem); treeItem != null; treeItem = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 1, (int)treeItem))
         {
-            if (nIndex <= (int)hak(treeCtrl, treeItem))
+            if (nIndex <= (int)GetItemData(treeCtrl, treeItem))
             {
                 return treeItem2;
             }
@@ -658,7 +658,7 @@ internal partial class Module1
 
     internal static unsafe int dsy(CAppForPo4851Dlg* a, [NativeTypeName("UINT")] uint message, [NativeTypeName("WPARAM")] uint wParam, [NativeTypeName("LPARAM")] int lParam)
     {
-        return hbx((CWnd*)a, message, wParam, lParam);
+        return WindowProc((CWnd*)a, message, wParam, lParam);
     }
 
     internal static unsafe void dtc(CAppForPo4851Dlg* a)
@@ -702,7 +702,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool dvc([NativeTypeName("const ATL::CStringT<char>*")] CStringT* str1, [NativeTypeName("const ATL::CStringT<char>*")] CStringT* str2)
     {
-        return gyu(str1, gys((CSimpleStringT*)str2)) != 0;
+        return Compare(str1, GetString((CSimpleStringT*)str2)) != 0;
     }
 
     /// <summary>
@@ -725,7 +725,7 @@ internal partial class Module1
             length = (uint)(end - _Ptr);
         }
 
-        return dky(a, _Ptr, length);
+        return Assign(a, _Ptr, length);
     }
 
     internal static unsafe gcroot_PointPairList* dnu(gcroot_PointPairList* a, PointPairList t)
@@ -770,7 +770,7 @@ internal partial class Module1
     internal static unsafe void dvi(CArray_CRow_DB_WiFiSensorPtr* a)
     {
         // A count of -1 means every element from index 0.
-        doy(a, 0, -1);
+        SetSize(a, 0, -1);
     }
 
     internal static unsafe CRow_DB_WiFiSensor** dvj(CArray_CRow_DB_WiFiSensorPtr* a, int nIndex)
@@ -862,7 +862,7 @@ internal partial class Module1
 
     internal static unsafe void dvq(CArray_int* a)
     {
-        dnl(a, 0, -1);
+        SetSize(a, 0, -1);
     }
 
     internal static unsafe int* dvr(CArray_int* a, int nIndex)
@@ -883,7 +883,7 @@ internal partial class Module1
         CWinFormsControlSite* controlSite = a->m_pWFControl;
         if (controlSite != null)
         {
-            graphControl = (ZedGraphControl)dxh(controlSite);
+            graphControl = (ZedGraphControl)GetControl(controlSite);
         }
 
         return graphControl;

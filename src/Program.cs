@@ -44,7 +44,7 @@ internal partial class Module1
     {
         CAppForPo4851Dlg dlg;
         dps(&dlg);
-        hcc((CWnd*)&dlg, IDD_APPFORPO4851_DIALOG);
+        DoModal((CWnd*)&dlg, IDD_APPFORPO4851_DIALOG);
         return 0;
     }
 
@@ -74,10 +74,10 @@ internal partial class Module1
         {
             aboutVtbl = (void**)@new((nuint)(5 * sizeof(void*)));
             aboutVtbl[0] = (delegate*<CAboutDlg*, CDataExchange*, void>)&dpr;
-            aboutVtbl[1] = (delegate*<CWnd*, int>)&hcd;
-            aboutVtbl[2] = (delegate*<CDialogEx*, tagMSG*, int>)&hbh;
-            aboutVtbl[3] = (delegate*<CWnd*, uint, uint, int, int>)&hbx;
-            aboutVtbl[4] = (delegate*<CWnd*, AFX_MSGMAP*>)&hce;
+            aboutVtbl[1] = (delegate*<CWnd*, int>)&OnInitDialog;
+            aboutVtbl[2] = (delegate*<CDialogEx*, tagMSG*, int>)&PreTranslateMessage;
+            aboutVtbl[3] = (delegate*<CWnd*, uint, uint, int, int>)&WindowProc;
+            aboutVtbl[4] = (delegate*<CWnd*, AFX_MSGMAP*>)&GetMessageMap;
         }
 
         *a = default;
@@ -87,7 +87,7 @@ internal partial class Module1
     /// <summary>CAppForPo4851Dlg::GetThisMessageMap: ON_WM_SIZE and ON_WM_TIMER.</summary>
     internal static unsafe AFX_MSGMAP* dpy()
     {
-        return (messageMap != null) ? messageMap : (messageMap = hcf(
+        return (messageMap != null) ? messageMap : (messageMap = MessageMap(
             new AFX_MSGMAP_ENTRY { nMessage = 5, pfn = (delegate*<CAppForPo4851Dlg*, uint, int, int>)&dqy },
             new AFX_MSGMAP_ENTRY { nMessage = 0x113, pfn = (delegate*<CAppForPo4851Dlg*, uint, int, int>)&drd }));
     }
@@ -96,7 +96,7 @@ internal partial class Module1
     /// each chart, the sensor link and its two threads, and the timers.</summary>
     internal static unsafe int dpz(CAppForPo4851Dlg* a)
     {
-        hcd((CWnd*)a);
+        OnInitDialog((CWnd*)a);
         a->m_pUpRemperatureCtrl = a->m_wndUpRemperatureCtl.m_pWFControl;
         a->m_pDownRemperatureCtrl = a->m_wndUpHumidityCtl.m_pWFControl;
         dqt(a, dvu(&a->m_wndUpRemperatureCtl));
@@ -113,7 +113,7 @@ internal partial class Module1
         _TREEITEM* root;
         fixed (char* text = "Sensors")
         {
-            root = hal(&a->m_wndTree, text, null);
+            root = InsertItem(&a->m_wndTree, text, null);
         }
 
         var colors = new ColorSymbolRotator();
@@ -122,7 +122,7 @@ internal partial class Module1
             string name = (i + 1).ToString("00");
             fixed (char* text = name)
             {
-                hax(&a->m_wndTree, hal(&a->m_wndTree, text, root), 4, null, 0, 0, 0, 0, i);
+                SetItem(&a->m_wndTree, InsertItem(&a->m_wndTree, text, root), 4, null, 0, 0, 0, 0, i);
             }
 
             var color = colors.NextColor;
@@ -153,7 +153,7 @@ internal partial class Module1
     /// <summary>CAppForPo4851Dlg::OnSize: lays the charts out in the new client area.</summary>
     internal static unsafe int dqy(CAppForPo4851Dlg* a, uint wParam, int lParam)
     {
-        hbr((CWnd*)a);
+        Default((CWnd*)a);
         var rcClient = new CRect { right = lParam & 0xFFFF, bottom = lParam >> 16 };
         dqz(a, &rcClient);
         return 0;
@@ -254,7 +254,7 @@ internal partial class Module1
     {
         CAboutDlg dlg;
         dpp(&dlg);
-        hcc((CWnd*)&dlg, IDD_ABOUTBOX);
+        DoModal((CWnd*)&dlg, IDD_ABOUTBOX);
         dpq(&dlg);
     }
 

@@ -121,7 +121,7 @@ internal partial class Module1
 
     /// <summary>CDialog::DoModal: shows the dialog of template t until EndDialog or its frame closes it
     /// (IDCANCEL), then destroys its window; returns the EndDialog code.</summary>
-    internal static unsafe int hcc(CWnd* a, DLGTEMPLATE t)
+    internal static unsafe int DoModal(CWnd* a, DLGTEMPLATE t)
     {
         using var form = new DialogForm(a, t);
         a->m_hWnd = (HWND__*)form.Handle;
@@ -134,7 +134,7 @@ internal partial class Module1
     }
 
     /// <summary>CDialog::OnInitDialog: DoDataExchange into the controls.</summary>
-    internal static unsafe int hcd(CWnd* a)
+    internal static unsafe int OnInitDialog(CWnd* a)
     {
         var dx = new CDataExchange { m_bSaveAndValidate = 0, m_pDlgWnd = a };
         ((delegate*<CWnd*, CDataExchange*, void>)a->vfptr[0])(a, &dx);
@@ -142,7 +142,7 @@ internal partial class Module1
     }
 
     /// <summary>CDialog::PreTranslateMessage: Enter ends the dialog with IDOK, Escape with IDCANCEL.</summary>
-    internal static unsafe int hbh(CDialogEx* a, tagMSG* pMsg)
+    internal static unsafe int PreTranslateMessage(CDialogEx* a, tagMSG* pMsg)
     {
         if (pMsg->message == 0x100 && (pMsg->wParam == 0x0D || pMsg->wParam == 0x1B))
         {
@@ -154,7 +154,7 @@ internal partial class Module1
     }
 
     /// <summary>CWnd::WindowProc: the handler of the message map's entry for message, else Default.</summary>
-    internal static unsafe int hbx(CWnd* a, uint message, uint wParam, int lParam)
+    internal static unsafe int WindowProc(CWnd* a, uint message, uint wParam, int lParam)
     {
         AFX_MSGMAP* map = ((delegate*<CWnd*, AFX_MSGMAP*>)a->vfptr[4])(a);
 
@@ -166,11 +166,11 @@ internal partial class Module1
             }
         }
 
-        return hbr(a);
+        return Default(a);
     }
 
     /// <summary>BEGIN_MESSAGE_MAP .. END_MESSAGE_MAP: a map of the entries, closed by a zero entry.</summary>
-    internal static unsafe AFX_MSGMAP* hcf(params AFX_MSGMAP_ENTRY[] entries)
+    internal static unsafe AFX_MSGMAP* MessageMap(params AFX_MSGMAP_ENTRY[] entries)
     {
         var map = (AFX_MSGMAP*)@new((nuint)(sizeof(AFX_MSGMAP) + ((entries.Length + 1) * sizeof(AFX_MSGMAP_ENTRY))));
         map->lpEntries = (AFX_MSGMAP_ENTRY*)(map + 1);
@@ -184,37 +184,37 @@ internal partial class Module1
     }
 
     /// <summary>GetMessageMap of a dialog with no entries of its own.</summary>
-    internal static unsafe AFX_MSGMAP* hce(CWnd* a)
+    internal static unsafe AFX_MSGMAP* GetMessageMap(CWnd* a)
     {
-        return (emptyMessageMap != null) ? emptyMessageMap : (emptyMessageMap = hcf());
+        return (emptyMessageMap != null) ? emptyMessageMap : (emptyMessageMap = MessageMap());
     }
 
     /// <summary>CWnd::Default.</summary>
-    internal static unsafe int hbr(CWnd* a)
+    internal static unsafe int Default(CWnd* a)
     {
         return DialogForm.current.Default();
     }
 
     /// <summary>CWnd::OnActivate.</summary>
-    internal static unsafe void haw(CDialogEx* a, uint nState, CWnd* pWndOther, int bMinimized)
+    internal static unsafe void OnActivate(CDialogEx* a, uint nState, CWnd* pWndOther, int bMinimized)
     {
-        hbr((CWnd*)a);
+        Default((CWnd*)a);
     }
 
     /// <summary>CWnd::OnNotify: not handled.</summary>
-    internal static unsafe int hbw(CWnd* a, uint wParam, int lParam, int* pResult)
+    internal static unsafe int OnNotify(CWnd* a, uint wParam, int lParam, int* pResult)
     {
         return 0;
     }
 
     /// <summary>CDialogEx::OnCtlColor: the default colours.</summary>
-    internal static unsafe HBRUSH__* hbi(CDialogEx* a, CDC* pDC, CWnd* pWnd, uint nCtlColor)
+    internal static unsafe HBRUSH__* OnCtlColor(CDialogEx* a, CDC* pDC, CWnd* pWnd, uint nCtlColor)
     {
         return null;
     }
 
     /// <summary>CDialogEx::~CDialogEx: destroys the window if it still has one.</summary>
-    internal static unsafe void djt(CDialogEx* a)
+    internal static unsafe void Destruct(CDialogEx* a)
     {
         Control.FromHandle((nint)a->m_hWnd)?.Dispose();
     }
@@ -226,14 +226,14 @@ internal partial class Module1
     }
 
     /// <summary>CWnd::GetControlUnknown: this host has no OLE controls.</summary>
-    internal static unsafe void* gzm(CWnd* a)
+    internal static unsafe void* GetControlUnknown(CWnd* a)
     {
         return null;
     }
 
     /// <summary>CWinFormsControl::CreateManagedControl: a ZedGraphControl takes the place and bounds of
     /// the parent's item nPlaceholderID; 0 when there is no such item.</summary>
-    internal static unsafe int dwo(CWinFormsControl_ZedGraphControl* a, uint dwStyle, int nPlaceholderID, nint pParentWnd)
+    internal static unsafe int CreateManagedControl(CWinFormsControl_ZedGraphControl* a, uint dwStyle, int nPlaceholderID, nint pParentWnd)
     {
         Control placeholder = DialogForm.Item((nint)((CWnd*)pParentWnd)->m_hWnd, nPlaceholderID);
 
@@ -252,13 +252,13 @@ internal partial class Module1
     }
 
     /// <summary>CWinFormsControlSite::get_Control.</summary>
-    internal static unsafe object dxh(CWinFormsControlSite* a)
+    internal static unsafe object GetControl(CWinFormsControlSite* a)
     {
         return ((GCHandle)(nint)a->m_gcControl).Target;
     }
 
     /// <summary>CWnd::MoveWindow.</summary>
-    internal static unsafe void eod(CWnd* a, int x, int y, int nWidth, int nHeight, int bRepaint)
+    internal static unsafe void MoveWindow(CWnd* a, int x, int y, int nWidth, int nHeight, int bRepaint)
     {
         if (a->m_hWnd != null)
         {
@@ -272,13 +272,13 @@ internal partial class Module1
     }
 
     /// <summary>CTreeCtrl::GetItemData.</summary>
-    internal static unsafe nuint hak(CTreeCtrl* a, _TREEITEM* hItem)
+    internal static unsafe nuint GetItemData(CTreeCtrl* a, _TREEITEM* hItem)
     {
         return (nuint)(Node(a, hItem).Tag is int data ? data : 0);
     }
 
     /// <summary>CTreeCtrl::SetItem: mask 4 (TVIF_PARAM) sets the item's data.</summary>
-    internal static unsafe int hax(CTreeCtrl* a, _TREEITEM* hItem, uint nMask, char* lpszItem, int nImage, int nSelectedImage, uint nState, uint nStateMask, int lParam)
+    internal static unsafe int SetItem(CTreeCtrl* a, _TREEITEM* hItem, uint nMask, char* lpszItem, int nImage, int nSelectedImage, uint nState, uint nStateMask, int lParam)
     {
         if ((nMask & 4) != 0)
         {
@@ -289,7 +289,7 @@ internal partial class Module1
     }
 
     /// <summary>CTreeCtrl::InsertItem: appends an item under hParent, at the root for null.</summary>
-    internal static unsafe _TREEITEM* hal(CTreeCtrl* a, char* lpszItem, _TREEITEM* hParent)
+    internal static unsafe _TREEITEM* InsertItem(CTreeCtrl* a, char* lpszItem, _TREEITEM* hParent)
     {
         var node = new TreeNode(new string(lpszItem));
         ((hParent == null) ? ((TreeView)Control.FromHandle((nint)a->m_hWnd)).Nodes : Node(a, hParent).Nodes).Add(node);
@@ -297,25 +297,25 @@ internal partial class Module1
     }
 
     /// <summary>The left edge in pixels: one dialog unit is one pixel here.</summary>
-    internal static int guk(int nValue)
+    internal static int ToPixels(int nValue)
     {
         return nValue;
     }
 
     /// <summary>CStringT::Compare, ordinal.</summary>
-    internal static unsafe int gyu(CStringT* a, char* psz)
+    internal static unsafe int Compare(CStringT* a, char* psz)
     {
         return string.CompareOrdinal(new string(a->m_pszData), new string(psz));
     }
 
     /// <summary>CSimpleStringT::GetString.</summary>
-    internal static unsafe char* gys(CSimpleStringT* a)
+    internal static unsafe char* GetString(CSimpleStringT* a)
     {
         return a->m_pszData;
     }
 
     /// <summary>std::string::assign: a copy of the n bytes at p and a 0.</summary>
-    internal static unsafe std.basic_string* dky(std.basic_string* a, sbyte* p, uint n)
+    internal static unsafe std.basic_string* Assign(std.basic_string* a, sbyte* p, uint n)
     {
         var copy = (sbyte*)@new(n + 1);
         Buffer.MemoryCopy(p, copy, n + 1, n);
@@ -325,7 +325,7 @@ internal partial class Module1
     }
 
     /// <summary>CArray&lt;CRow_DB_WiFiSensor*&gt;::SetSize: size 0 frees the data.</summary>
-    internal static unsafe void doy(CArray_CRow_DB_WiFiSensorPtr* a, int nNewSize, int nGrowBy)
+    internal static unsafe void SetSize(CArray_CRow_DB_WiFiSensorPtr* a, int nNewSize, int nGrowBy)
     {
         delete(a->m_pData);
         a->m_pData = null;
@@ -333,7 +333,7 @@ internal partial class Module1
     }
 
     /// <summary>CArray&lt;int&gt;::SetSize: size 0 frees the data.</summary>
-    internal static unsafe void dnl(CArray_int* a, int nNewSize, int nGrowBy)
+    internal static unsafe void SetSize(CArray_int* a, int nNewSize, int nGrowBy)
     {
         delete(a->m_pData);
         a->m_pData = null;

@@ -42,7 +42,7 @@ public unsafe class Tests
             form.Close();
         };
         timer.Start();
-        int code = Module1.hcc((CWnd*)a, Module1.IDD_APPFORPO4851_DIALOG);
+        int code = Module1.DoModal((CWnd*)a, Module1.IDD_APPFORPO4851_DIALOG);
         timer.Dispose();
         return (failure == null) ? code : throw new Exception(failure.Message, failure);
     }
@@ -76,7 +76,7 @@ public unsafe class Tests
         {
             TreeNodeCollection sensors = Sensors(a);
             Assert.Equal("Sensors", sensors[0].Parent.Text);
-            Assert.Equal(new[] { "01:0", "02:1", "03:2" }, sensors.Cast<TreeNode>().Select(n => $"{n.Text}:{Module1.hak(&a->m_wndTree, (_TREEITEM*)n.Handle)}"));
+            Assert.Equal(new[] { "01:0", "02:1", "03:2" }, sensors.Cast<TreeNode>().Select(n => $"{n.Text}:{Module1.GetItemData(&a->m_wndTree, (_TREEITEM*)n.Handle)}"));
             GraphPane up = Module1.drn(a), down = Module1.drm(a);
             Assert.Equal(("Temperature", -40.0, 80.0, 3), (up.Title.Text, up.YAxis.Scale.Min, up.YAxis.Scale.Max, up.CurveList.Count));
             Assert.Equal(("Humidity", 0.0, 100.0, 3), (down.Title.Text, down.YAxis.Scale.Min, down.YAxis.Scale.Max, down.CurveList.Count));
@@ -161,7 +161,7 @@ public unsafe class Tests
             // Deleting 0 moves 1, 2 down to 0, 1; adding at 0 moves only what is above 0 up.
             Module1.dsv(a, 0);
             Module1.dsw(a, 0);
-            Assert.Equal(new nuint[] { 0, 0, 2 }, sensors.Cast<TreeNode>().Select(n => Module1.hak(&a->m_wndTree, (_TREEITEM*)n.Handle)));
+            Assert.Equal(new nuint[] { 0, 0, 2 }, sensors.Cast<TreeNode>().Select(n => Module1.GetItemData(&a->m_wndTree, (_TREEITEM*)n.Handle)));
             Assert.True(Module1.dsx(a, 0) == null);
             Assert.Equal((long)sensors[1].Handle, (long)Module1.dsx(a, 1));
             Assert.Equal((long)sensors[2].Handle, (long)Module1.dsx(a, 5));

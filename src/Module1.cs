@@ -13,7 +13,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dpi([NativeTypeName("const ATL::CStringT<char>*")] CStringT* str1, [NativeTypeName("const ATL::CStringT<char>*")] CStringT* str2)
+    internal static unsafe bool Equal([NativeTypeName("const ATL::CStringT<char>*")] CStringT* str1, [NativeTypeName("const ATL::CStringT<char>*")] CStringT* str2)
     {
         return Compare(str1, GetString((CSimpleStringT*)str2)) == 0;
     }
@@ -23,18 +23,18 @@ internal partial class Module1
         return _Val;
     }
 
-    internal static unsafe void dpl(CWnd* a, int bErase)
+    internal static unsafe void Invalidate(CWnd* a, int bErase)
     {
         InvalidateRect(a->m_hWnd, null, bErase);
     }
 
-    internal static unsafe HWND__* dpm(CWnd* a)
+    internal static unsafe HWND__* GetSafeHwnd(CWnd* a)
     {
         return (a != null) ? a->m_hWnd : null;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dpi([NativeTypeName("const ATL::CStringT<char>*")] CStringT* str1, char* psz2)
+    internal static unsafe bool Equal([NativeTypeName("const ATL::CStringT<char>*")] CStringT* str1, char* psz2)
     {
         return Compare(str1, psz2) == 0;
     }
@@ -51,27 +51,27 @@ internal partial class Module1
     [return: NativeTypeName("UINT")]
     internal static unsafe uint ThreadCheckReceiveData(void* lParam)
     {
-        dtw((CAppForPo4851Dlg*)lParam);
+        CheckReceiveData((CAppForPo4851Dlg*)lParam);
         return 0;
     }
 
     [return: NativeTypeName("UINT")]
     internal static unsafe uint ThreadSendTimer(void* lParam)
     {
-        dtu((CAppForPo4851Dlg*)lParam);
+        SendTimer((CAppForPo4851Dlg*)lParam);
         return 0;
     }
 
-    internal static unsafe void dpq(CAboutDlg* a)
+    internal static unsafe void Destruct(CAboutDlg* a)
     {
         Destruct((CDialogEx*)a);
     }
 
-    internal static unsafe void dpr(CAboutDlg* a, CDataExchange* pDX)
+    internal static unsafe void DoDataExchange(CAboutDlg* a, CDataExchange* pDX)
     {
     }
 
-    internal static unsafe void dpw(CAppForPo4851Dlg* a, CDataExchange* pDX)
+    internal static unsafe void DoDataExchange(CAppForPo4851Dlg* a, CDataExchange* pDX)
     {
         CWinFormsControl_ZedGraphControl* upTemperatureCtl = &a->m_wndUpRemperatureCtl;
 
@@ -93,12 +93,12 @@ internal partial class Module1
         DDX_Control(pDX, 1042, &a->m_wndSplitter);
     }
 
-    internal static unsafe AFX_MSGMAP* dpx(CAppForPo4851Dlg* a)
+    internal static unsafe AFX_MSGMAP* GetMessageMap(CAppForPo4851Dlg* a)
     {
-        return dpy();
+        return GetThisMessageMap();
     }
 
-    internal static unsafe HICON__* dqc(CAppForPo4851Dlg* a)
+    internal static unsafe HICON__* OnQueryDragIcon(CAppForPo4851Dlg* a)
     {
         return a->m_hIcon;
     }
@@ -109,12 +109,12 @@ internal partial class Module1
     }
 
     [return: NativeTypeName("HBRUSH")]
-    internal static unsafe HBRUSH__* dqn(CAppForPo4851Dlg* a, CDC* pDC, CWnd* pWnd, [NativeTypeName("UINT")] uint nCtlColor)
+    internal static unsafe HBRUSH__* OnCtlColor(CAppForPo4851Dlg* a, CDC* pDC, CWnd* pWnd, [NativeTypeName("UINT")] uint nCtlColor)
     {
         return OnCtlColor((CDialogEx*)a, pDC, pWnd, nCtlColor);
     }
 
-    internal static unsafe void dqo(CAppForPo4851Dlg* a, CWnd* pNewWnd)
+    internal static unsafe void OnKillFocus(CAppForPo4851Dlg* a, CWnd* pNewWnd)
     {
         Default((CWnd*)a);
     }
@@ -122,7 +122,7 @@ internal partial class Module1
     /// <summary>
     /// Handles keys before dialog translation so the dialog does not close.
     /// </summary>
-    internal static unsafe int dqp(CAppForPo4851Dlg* a, tagMSG* pMsg)
+    internal static unsafe int PreTranslateMessage(CAppForPo4851Dlg* a, tagMSG* pMsg)
     {
         uint num = pMsg->message;
 
@@ -149,10 +149,10 @@ internal partial class Module1
                 return 0x1;
             }
 
-            // The 'A' key (0x41) triggers duw and is then still passed on.
+            // The 'A' key (0x41) triggers ShowAbout and is then still passed on.
             if (num2 == 0x41)
             {
-                duw(a);
+                ShowAbout(a);
             }
         }
 
@@ -170,11 +170,11 @@ internal partial class Module1
         UpdateWindow(a->m_hWnd);
     }
 
-    internal static unsafe void dqt(CAppForPo4851Dlg* a, ZedGraphControl pUpRemperatureCtl)
+    internal static unsafe void InitTemperatureChart(CAppForPo4851Dlg* a, ZedGraphControl pUpRemperatureCtl)
     {
         GraphPane myPane = pUpRemperatureCtl.GraphPane;
-        dqv(a, myPane);
-        dqw(a, myPane);
+        InitChartPane(a, myPane);
+        InitTemperaturePane(a, myPane);
 
         CWinFormsControlSite* controlSite = a->m_pUpRemperatureCtrl;
         ZedGraphControl graphControl = null;
@@ -187,7 +187,7 @@ internal partial class Module1
         graphControl.IsShowContextMenu = false;
         graphControl.IsShowCursorValues = false;
         // A zero zoom step together with no zoom buttons leaves the chart fixed at the axis ranges
-        // set in dqw and dqx.
+        // set in InitTemperaturePane and InitHumidityPane.
         graphControl.ZoomStepFraction = 0;
         graphControl.ZoomButtons = System.Windows.Forms.MouseButtons.None;
         graphControl.ZoomButtons2 = System.Windows.Forms.MouseButtons.None;
@@ -197,11 +197,11 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void dqu(CAppForPo4851Dlg* a, ZedGraphControl pUpHumidityCtl)
+    internal static unsafe void InitHumidityChart(CAppForPo4851Dlg* a, ZedGraphControl pUpHumidityCtl)
     {
         GraphPane myPane = pUpHumidityCtl.GraphPane;
-        dqv(a, myPane);
-        dqx(a, myPane);
+        InitChartPane(a, myPane);
+        InitHumidityPane(a, myPane);
 
         CWinFormsControlSite* controlSite = a->m_pDownRemperatureCtrl;
         ZedGraphControl graphControl = null;
@@ -218,7 +218,7 @@ internal partial class Module1
         graphControl.ZoomButtons2 = System.Windows.Forms.MouseButtons.None;
     }
 
-    internal static unsafe void dqv(CAppForPo4851Dlg* a, GraphPane myPane)
+    internal static unsafe void InitChartPane(CAppForPo4851Dlg* a, GraphPane myPane)
     {
         myPane.Y2Axis.IsVisible = false;
         myPane.X2Axis.IsVisible = false;
@@ -243,7 +243,7 @@ internal partial class Module1
         myPane.Chart.Border.IsVisible = false;
     }
 
-    internal static unsafe void dqw(CAppForPo4851Dlg* a, GraphPane myPane)
+    internal static unsafe void InitTemperaturePane(CAppForPo4851Dlg* a, GraphPane myPane)
     {
         myPane.Title.Text = "Temperature";
         myPane.YAxis.Title.Text = "Temperature(unit：℃)";
@@ -254,7 +254,7 @@ internal partial class Module1
         myPane.YAxis.Scale.MinorStep = 5;
     }
 
-    internal static unsafe void dqx(CAppForPo4851Dlg* a, GraphPane myPane)
+    internal static unsafe void InitHumidityPane(CAppForPo4851Dlg* a, GraphPane myPane)
     {
         myPane.Title.Text = "Humidity";
         myPane.YAxis.Title.Text = "Humidity(unit：%)";
@@ -265,7 +265,7 @@ internal partial class Module1
         myPane.YAxis.Scale.MinorStep = 5;
     }
 
-    internal static unsafe void dqz(CAppForPo4851Dlg* a, CRect* rcClient)
+    internal static unsafe void LayoutCharts(CAppForPo4851Dlg* a, CRect* rcClient)
     {
         // Skipped while the window does not exist or the client area is 10 pixels or less in
         // either direction, avoiding zero or negative chart sizes.
@@ -284,7 +284,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void drc(CAppForPo4851Dlg* a)
+    internal static unsafe void StartTimers(CAppForPo4851Dlg* a)
     {
         a->m_bFlagsRefersh = 1;
         a->m_bDown = 0;
@@ -294,7 +294,7 @@ internal partial class Module1
         SetTimer(a->m_hWnd, 200, 200, null);
     }
 
-    internal static unsafe GraphPane drm(CAppForPo4851Dlg* a)
+    internal static unsafe GraphPane GetHumidityPane(CAppForPo4851Dlg* a)
     {
         CWinFormsControlSite* controlSite = a->m_pDownRemperatureCtrl;
         ZedGraphControl graphControl = null;
@@ -307,7 +307,7 @@ internal partial class Module1
         return graphControl.GraphPane;
     }
 
-    internal static unsafe GraphPane drn(CAppForPo4851Dlg* a)
+    internal static unsafe GraphPane GetTemperaturePane(CAppForPo4851Dlg* a)
     {
         CWinFormsControlSite* controlSite = a->m_pUpRemperatureCtrl;
         ZedGraphControl graphControl = null;
@@ -320,17 +320,17 @@ internal partial class Module1
         return graphControl.GraphPane;
     }
 
-    internal static unsafe void drq(CAppForPo4851Dlg* a, [NativeTypeName("UINT")] uint nState, CWnd* pWndOther, int bMinimized)
+    internal static unsafe void OnActivate(CAppForPo4851Dlg* a, [NativeTypeName("UINT")] uint nState, CWnd* pWndOther, int bMinimized)
     {
         OnActivate((CDialogEx*)a, nState, pWndOther, bMinimized);
     }
 
-    internal static unsafe int drr(CAppForPo4851Dlg* a, [NativeTypeName("WPARAM")] uint wParam, [NativeTypeName("LPARAM")] int lParam, int* pResult)
+    internal static unsafe int OnNotify(CAppForPo4851Dlg* a, [NativeTypeName("WPARAM")] uint wParam, [NativeTypeName("LPARAM")] int lParam, int* pResult)
     {
         return OnNotify((CWnd*)a, wParam, lParam, pResult);
     }
 
-    internal static unsafe int drs(CAppForPo4851Dlg* a, CPoint point)
+    internal static unsafe int OnNcHitTest(CAppForPo4851Dlg* a, CPoint point)
     {
         return Default((CWnd*)a);
     }
@@ -348,12 +348,12 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe void dsh(CAppForPo4851Dlg* a, int nValue)
+    internal static unsafe void SetDis(CAppForPo4851Dlg* a, int nValue)
     {
         a->m_nDis = nValue;
     }
 
-    internal static unsafe void dsi(CAppForPo4851Dlg* a)
+    internal static unsafe void RefreshCharts(CAppForPo4851Dlg* a)
     {
         CWinFormsControlSite* controlSite = a->m_pDownRemperatureCtrl;
         ZedGraphControl graphControl = null;
@@ -379,7 +379,7 @@ internal partial class Module1
         graphControl2.Invalidate();
     }
 
-    internal static unsafe void dsm(CAppForPo4851Dlg* a)
+    internal static unsafe void UnclipCursor(CAppForPo4851Dlg* a)
     {
         ClipCursor(null);
     }
@@ -389,7 +389,7 @@ internal partial class Module1
     /// expects, 0 at the first failing position. Separator positions are overwritten rather than
     /// rejected, so a reading with a wrong separator byte is still accepted.
     /// </summary>
-    internal static unsafe int dso(CAppForPo4851Dlg* a, sbyte* pBuf, int bFlagsWiFiSensor)
+    internal static unsafe int CheckReading(CAppForPo4851Dlg* a, sbyte* pBuf, int bFlagsWiFiSensor)
     {
         // Nonzero flag selects the 13-byte layout, e.g. "+23.5,-05.1\r\n": signed two-digit value,
         // one decimal, comma, second signed value, CR LF. pBuf must hold at least 13 bytes.
@@ -570,7 +570,7 @@ internal partial class Module1
     }
 
     [return: NativeTypeName("_TREEITEM *")]
-    internal static unsafe _TREEITEM* dsq(CAppForPo4851Dlg* a, int nData)
+    internal static unsafe _TREEITEM* FindTreeItem(CAppForPo4851Dlg* a, int nData)
     {
         CTreeCtrl* treeCtrl = &a->m_wndTree;
         // 0x110A is TVM_GETNEXTITEM. Code 0 gets the root, 4 its first child and 1 the next
@@ -599,7 +599,7 @@ internal partial class Module1
     /// one, keeping the stored indices contiguous; e.g. data 5, 6 becomes 4, 5 when 4 is deleted.
     /// The item equal to nIndexDel is not touched.
     /// </summary>
-    internal static unsafe void dsv(CAppForPo4851Dlg* a, int nIndexDel)
+    internal static unsafe void ShiftTreeDataAfterDelete(CAppForPo4851Dlg* a, int nIndexDel)
     {
         CTreeCtrl* treeCtrl = &a->m_wndTree;
         _TREEITEM* treeItem1 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 0, 0);
@@ -620,7 +620,7 @@ internal partial class Module1
     /// The matching shift up for an insert. Only items strictly above nIndexAdd are moved, so the
     /// item that already holds nIndexAdd keeps it.
     /// </summary>
-    internal static unsafe void dsw(CAppForPo4851Dlg* a, int nIndexAdd)
+    internal static unsafe void ShiftTreeDataAfterInsert(CAppForPo4851Dlg* a, int nIndexAdd)
     {
         CTreeCtrl* treeCtrl = &a->m_wndTree;
         _TREEITEM* treeItem1 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 0, 0);
@@ -637,7 +637,7 @@ internal partial class Module1
     }
 
     [return: NativeTypeName("_TREEITEM *")]
-    internal static unsafe _TREEITEM* dsx(CAppForPo4851Dlg* a, int nIndex)
+    internal static unsafe _TREEITEM* FindInsertAfter(CAppForPo4851Dlg* a, int nIndex)
     {
         _TREEITEM* treeItem2 = null;
         CTreeCtrl* treeCtrl = &a->m_wndTree;
@@ -656,7 +656,7 @@ internal partial class Module1
         return treeItem2;
     }
 
-    internal static unsafe int dsy(CAppForPo4851Dlg* a, [NativeTypeName("UINT")] uint message, [NativeTypeName("WPARAM")] uint wParam, [NativeTypeName("LPARAM")] int lParam)
+    internal static unsafe int WindowProc(CAppForPo4851Dlg* a, [NativeTypeName("UINT")] uint message, [NativeTypeName("WPARAM")] uint wParam, [NativeTypeName("LPARAM")] int lParam)
     {
         return WindowProc((CWnd*)a, message, wParam, lParam);
     }
@@ -665,7 +665,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void duj(CAppForPo4851Dlg* a, int nIndex)
+    internal static unsafe void ClearSensorCurves(CAppForPo4851Dlg* a, int nIndex)
     {
         // Clears the point list at nIndex on each chart that has that many curves; an index inside
         // the curve count but beyond the array throws.
@@ -673,7 +673,7 @@ internal partial class Module1
         {
             if (nIndex < a->m_anArrayUpRemperatureCtlType.m_nCount)
             {
-                dve(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[nIndex]).Clear();
+                Deref(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[nIndex]).Clear();
             }
             else
             {
@@ -685,7 +685,7 @@ internal partial class Module1
         {
             if (nIndex < a->m_anArrayDownRemperatureCtlType.m_nCount)
             {
-                dve(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[nIndex]).Clear();
+                Deref(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[nIndex]).Clear();
             }
             else
             {
@@ -694,13 +694,13 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void duu(CAppForPo4851Dlg* a, int bFlags)
+    internal static unsafe void SetRefreshFlag(CAppForPo4851Dlg* a, int bFlags)
     {
         a->m_bFlagsRefersh = bFlags;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dvc([NativeTypeName("const ATL::CStringT<char>*")] CStringT* str1, [NativeTypeName("const ATL::CStringT<char>*")] CStringT* str2)
+    internal static unsafe bool NotEqual([NativeTypeName("const ATL::CStringT<char>*")] CStringT* str1, [NativeTypeName("const ATL::CStringT<char>*")] CStringT* str2)
     {
         return Compare(str1, GetString((CSimpleStringT*)str2)) != 0;
     }
@@ -708,7 +708,7 @@ internal partial class Module1
     /// <summary>
     /// Computes the string length by hand; an empty string gives length 0.
     /// </summary>
-    internal static unsafe std.basic_string* dku(std.basic_string* a, [NativeTypeName("const char *")] sbyte* _Ptr)
+    internal static unsafe std.basic_string* Assign(std.basic_string* a, [NativeTypeName("const char *")] sbyte* _Ptr)
     {
         uint length = 0;
 
@@ -728,52 +728,52 @@ internal partial class Module1
         return Assign(a, _Ptr, length);
     }
 
-    internal static unsafe gcroot_PointPairList* dnu(gcroot_PointPairList* a, PointPairList t)
+    internal static unsafe gcroot_PointPairList* Assign(gcroot_PointPairList* a, PointPairList t)
     {
         *(int*)(nint)a = (int)(nint)GCHandle.Alloc(t);
         return a;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe PointPairList dvd(gcroot_PointPairList* a)
+    internal static unsafe PointPairList GetTarget(gcroot_PointPairList* a)
     {
         nint num = new IntPtr(*(int*)(nint)a);
-        // Reads the handle back from the slot; the slot must have been filled by dnu first.
+        // Reads the handle back from the slot; the slot must have been filled by Assign first.
         return (PointPairList)((GCHandle)num).Target;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe PointPairList dve(gcroot_PointPairList* a)
+    internal static unsafe PointPairList Deref(gcroot_PointPairList* a)
     {
         nint num = new IntPtr(*(int*)(nint)a);
         return (PointPairList)((GCHandle)num).Target;
     }
 
-    internal static unsafe gcroot_LineItem* dnv(gcroot_LineItem* a, LineItem t)
+    internal static unsafe gcroot_LineItem* Assign(gcroot_LineItem* a, LineItem t)
     {
         *(int*)(nint)a = (int)(nint)GCHandle.Alloc(t);
         return a;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe LineItem dvf(gcroot_LineItem* a)
+    internal static unsafe LineItem GetTarget(gcroot_LineItem* a)
     {
         nint num = new IntPtr(*(int*)(nint)a);
         return (LineItem)((GCHandle)num).Target;
     }
 
-    internal static unsafe int dvh(CArray_CRow_DB_WiFiSensorPtr* a)
+    internal static unsafe int GetSize(CArray_CRow_DB_WiFiSensorPtr* a)
     {
         return a->m_nSize;
     }
 
-    internal static unsafe void dvi(CArray_CRow_DB_WiFiSensorPtr* a)
+    internal static unsafe void RemoveAll(CArray_CRow_DB_WiFiSensorPtr* a)
     {
         // A count of -1 means every element from index 0.
         SetSize(a, 0, -1);
     }
 
-    internal static unsafe CRow_DB_WiFiSensor** dvj(CArray_CRow_DB_WiFiSensorPtr* a, int nIndex)
+    internal static unsafe CRow_DB_WiFiSensor** ElementAt(CArray_CRow_DB_WiFiSensorPtr* a, int nIndex)
     {
         if ((nIndex >= 0) && (nIndex < a->m_nSize))
         {
@@ -788,7 +788,7 @@ internal partial class Module1
     /// Removes nCount elements starting at nIndex and closes the gap. Memory is not shrunk, only
     /// m_nSize is lowered. Removing zero elements is allowed and leaves the array unchanged.
     /// </summary>
-    internal static unsafe void dvl(CArray_CRow_DB_WiFiSensorPtr* a, int nIndex, int nCount)
+    internal static unsafe void RemoveAt(CArray_CRow_DB_WiFiSensorPtr* a, int nIndex, int nCount)
     {
         int num = nIndex + nCount;
 
@@ -839,12 +839,12 @@ internal partial class Module1
         AfxThrowInvalidArgException();
     }
 
-    internal static unsafe int dvm(CArray_charPtr* a)
+    internal static unsafe int GetSize(CArray_charPtr* a)
     {
         return a->m_nSize;
     }
 
-    internal static unsafe sbyte** dvn(CArray_charPtr* a, int nIndex)
+    internal static unsafe sbyte** ElementAt(CArray_charPtr* a, int nIndex)
     {
         if ((nIndex >= 0) && (nIndex < a->m_nSize))
         {
@@ -855,17 +855,17 @@ internal partial class Module1
         return null;
     }
 
-    internal static unsafe int dvp(CArray_int* a)
+    internal static unsafe int GetSize(CArray_int* a)
     {
         return a->m_nSize;
     }
 
-    internal static unsafe void dvq(CArray_int* a)
+    internal static unsafe void RemoveAll(CArray_int* a)
     {
         SetSize(a, 0, -1);
     }
 
-    internal static unsafe int* dvr(CArray_int* a, int nIndex)
+    internal static unsafe int* ElementAt(CArray_int* a, int nIndex)
     {
         if ((nIndex >= 0) && (nIndex < a->m_nSize))
         {
@@ -876,7 +876,7 @@ internal partial class Module1
         return null;
     }
 
-    internal static unsafe ZedGraphControl dvu(CWinFormsControl_ZedGraphControl* a)
+    internal static unsafe ZedGraphControl GetControl(CWinFormsControl_ZedGraphControl* a)
     {
         ZedGraphControl graphControl = null;
 

@@ -43,22 +43,22 @@ internal partial class Module1
     internal static unsafe int Main()
     {
         CAppForPo4851Dlg dlg;
-        dps(&dlg);
+        Construct(&dlg);
         DoModal((CWnd*)&dlg, IDD_APPFORPO4851_DIALOG);
         return 0;
     }
 
     /// <summary>CAppForPo4851Dlg::CAppForPo4851Dlg.</summary>
-    internal static unsafe void dps(CAppForPo4851Dlg* a)
+    internal static unsafe void Construct(CAppForPo4851Dlg* a)
     {
         if (dialogVtbl == null)
         {
             dialogVtbl = (void**)@new((nuint)(5 * sizeof(void*)));
-            dialogVtbl[0] = (delegate*<CAppForPo4851Dlg*, CDataExchange*, void>)&dpw;
-            dialogVtbl[1] = (delegate*<CAppForPo4851Dlg*, int>)&dpz;
-            dialogVtbl[2] = (delegate*<CAppForPo4851Dlg*, tagMSG*, int>)&dqp;
-            dialogVtbl[3] = (delegate*<CAppForPo4851Dlg*, uint, uint, int, int>)&dsy;
-            dialogVtbl[4] = (delegate*<CAppForPo4851Dlg*, AFX_MSGMAP*>)&dpx;
+            dialogVtbl[0] = (delegate*<CAppForPo4851Dlg*, CDataExchange*, void>)&DoDataExchange;
+            dialogVtbl[1] = (delegate*<CAppForPo4851Dlg*, int>)&OnInitDialog;
+            dialogVtbl[2] = (delegate*<CAppForPo4851Dlg*, tagMSG*, int>)&PreTranslateMessage;
+            dialogVtbl[3] = (delegate*<CAppForPo4851Dlg*, uint, uint, int, int>)&WindowProc;
+            dialogVtbl[4] = (delegate*<CAppForPo4851Dlg*, AFX_MSGMAP*>)&GetMessageMap;
         }
 
         *a = default;
@@ -68,12 +68,12 @@ internal partial class Module1
     }
 
     /// <summary>CAboutDlg::CAboutDlg.</summary>
-    internal static unsafe void dpp(CAboutDlg* a)
+    internal static unsafe void Construct(CAboutDlg* a)
     {
         if (aboutVtbl == null)
         {
             aboutVtbl = (void**)@new((nuint)(5 * sizeof(void*)));
-            aboutVtbl[0] = (delegate*<CAboutDlg*, CDataExchange*, void>)&dpr;
+            aboutVtbl[0] = (delegate*<CAboutDlg*, CDataExchange*, void>)&DoDataExchange;
             aboutVtbl[1] = (delegate*<CWnd*, int>)&OnInitDialog;
             aboutVtbl[2] = (delegate*<CDialogEx*, tagMSG*, int>)&PreTranslateMessage;
             aboutVtbl[3] = (delegate*<CWnd*, uint, uint, int, int>)&WindowProc;
@@ -85,22 +85,22 @@ internal partial class Module1
     }
 
     /// <summary>CAppForPo4851Dlg::GetThisMessageMap: ON_WM_SIZE and ON_WM_TIMER.</summary>
-    internal static unsafe AFX_MSGMAP* dpy()
+    internal static unsafe AFX_MSGMAP* GetThisMessageMap()
     {
         return (messageMap != null) ? messageMap : (messageMap = MessageMap(
-            new AFX_MSGMAP_ENTRY { nMessage = 5, pfn = (delegate*<CAppForPo4851Dlg*, uint, int, int>)&dqy },
-            new AFX_MSGMAP_ENTRY { nMessage = 0x113, pfn = (delegate*<CAppForPo4851Dlg*, uint, int, int>)&drd }));
+            new AFX_MSGMAP_ENTRY { nMessage = 5, pfn = (delegate*<CAppForPo4851Dlg*, uint, int, int>)&OnSize },
+            new AFX_MSGMAP_ENTRY { nMessage = 0x113, pfn = (delegate*<CAppForPo4851Dlg*, uint, int, int>)&OnTimer }));
     }
 
     /// <summary>CAppForPo4851Dlg::OnInitDialog: the charts, the sensor tree and a curve per sensor on
     /// each chart, the sensor link and its two threads, and the timers.</summary>
-    internal static unsafe int dpz(CAppForPo4851Dlg* a)
+    internal static unsafe int OnInitDialog(CAppForPo4851Dlg* a)
     {
         OnInitDialog((CWnd*)a);
         a->m_pUpRemperatureCtrl = a->m_wndUpRemperatureCtl.m_pWFControl;
         a->m_pDownRemperatureCtrl = a->m_wndUpHumidityCtl.m_pWFControl;
-        dqt(a, dvu(&a->m_wndUpRemperatureCtl));
-        dqu(a, dvu(&a->m_wndUpHumidityCtl));
+        InitTemperatureChart(a, GetControl(&a->m_wndUpRemperatureCtl));
+        InitHumidityChart(a, GetControl(&a->m_wndUpHumidityCtl));
 
         var settings = ConfigurationManager.AppSettings;
         int count = int.Parse(settings["SensorCount"]);
@@ -128,16 +128,16 @@ internal partial class Module1
             var color = colors.NextColor;
             var temperatures = new PointPairList();
             var humidities = new PointPairList();
-            drn(a).AddCurve(name, temperatures, color, SymbolType.None);
-            drm(a).AddCurve(name, humidities, color, SymbolType.None);
-            dnu(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[i], temperatures);
-            dnu(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[i], humidities);
+            GetTemperaturePane(a).AddCurve(name, temperatures, color, SymbolType.None);
+            GetHumidityPane(a).AddCurve(name, humidities, color, SymbolType.None);
+            Assign(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[i], temperatures);
+            Assign(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[i], humidities);
         }
 
         try
         {
             var client = new TcpClient(settings["SensorHost"], int.Parse(settings["SensorPort"]));
-            dnw(&a->m_link, client.GetStream());
+            Assign(&a->m_link, client.GetStream());
             AfxBeginThread((delegate*<void*, uint>)&ThreadCheckReceiveData, a);
             AfxBeginThread((delegate*<void*, uint>)&ThreadSendTimer, a);
         }
@@ -146,27 +146,27 @@ internal partial class Module1
             // No sensor answers: the window opens without readings.
         }
 
-        drc(a);
+        StartTimers(a);
         return 1;
     }
 
     /// <summary>CAppForPo4851Dlg::OnSize: lays the charts out in the new client area.</summary>
-    internal static unsafe int dqy(CAppForPo4851Dlg* a, uint wParam, int lParam)
+    internal static unsafe int OnSize(CAppForPo4851Dlg* a, uint wParam, int lParam)
     {
         Default((CWnd*)a);
         var rcClient = new CRect { right = lParam & 0xFFFF, bottom = lParam >> 16 };
-        dqz(a, &rcClient);
+        LayoutCharts(a, &rcClient);
         return 0;
     }
 
     /// <summary>CAppForPo4851Dlg::OnTimer: timer 200 redraws the charts when readings came, timer 1
     /// repaints the dialog.</summary>
-    internal static unsafe int drd(CAppForPo4851Dlg* a, uint wParam, int lParam)
+    internal static unsafe int OnTimer(CAppForPo4851Dlg* a, uint wParam, int lParam)
     {
         if (wParam == 200 && a->m_bFlagsRefersh != 0)
         {
-            dsi(a);
-            duu(a, 0);
+            RefreshCharts(a);
+            SetRefreshFlag(a, 0);
         }
         else if (wParam == 1)
         {
@@ -176,11 +176,11 @@ internal partial class Module1
         return 0;
     }
 
-    /// <summary>CAppForPo4851Dlg::CheckReceiveData: plots each answer line that dso passes on its
+    /// <summary>CAppForPo4851Dlg::CheckReceiveData: plots each answer line that CheckReading passes on its
     /// sensor's lists, until the link ends.</summary>
-    internal static unsafe void dtw(CAppForPo4851Dlg* a)
+    internal static unsafe void CheckReceiveData(CAppForPo4851Dlg* a)
     {
-        NetworkStream stream = dvg(&a->m_link);
+        NetworkStream stream = GetTarget(&a->m_link);
         sbyte* line = stackalloc sbyte[16];
         int length = 0;
 
@@ -200,17 +200,17 @@ internal partial class Module1
                 }
 
                 int wanted = (a->m_bFlagsWiFiSensor != 0) ? 13 : 16;
-                if (length == wanted && dso(a, line, a->m_bFlagsWiFiSensor) != 0)
+                if (length == wanted && CheckReading(a, line, a->m_bFlagsWiFiSensor) != 0)
                 {
                     string[] fields = new string(line, 0, wanted - 2).Split(',');
                     int index = (a->m_bFlagsWiFiSensor != 0) ? 0 : int.Parse(fields[0]) - 1;
-                    if (dsq(a, index) != null)
+                    if (FindTreeItem(a, index) != null)
                     {
-                        PointPairList temperatures = dve(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[index]);
-                        PointPairList humidities = dve(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[index]);
+                        PointPairList temperatures = Deref(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[index]);
+                        PointPairList humidities = Deref(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[index]);
                         temperatures.Add(temperatures.Count, double.Parse(fields[fields.Length - 2], CultureInfo.InvariantCulture));
                         humidities.Add(humidities.Count, double.Parse(fields[fields.Length - 1], CultureInfo.InvariantCulture));
-                        duu(a, 1);
+                        SetRefreshFlag(a, 1);
                     }
                 }
 
@@ -225,9 +225,9 @@ internal partial class Module1
 
     /// <summary>CAppForPo4851Dlg::SendTimer: every second one request per sensor, its number and CR LF,
     /// until the link ends.</summary>
-    internal static unsafe void dtu(CAppForPo4851Dlg* a)
+    internal static unsafe void SendTimer(CAppForPo4851Dlg* a)
     {
-        NetworkStream stream = dvg(&a->m_link);
+        NetworkStream stream = GetTarget(&a->m_link);
         int count = a->m_nCountUpTemperatureCtl;
 
         try
@@ -250,22 +250,22 @@ internal partial class Module1
     }
 
     /// <summary>CAppForPo4851Dlg::ShowAbout: the About box.</summary>
-    internal static unsafe void duw(CAppForPo4851Dlg* a)
+    internal static unsafe void ShowAbout(CAppForPo4851Dlg* a)
     {
         CAboutDlg dlg;
-        dpp(&dlg);
+        Construct(&dlg);
         DoModal((CWnd*)&dlg, IDD_ABOUTBOX);
-        dpq(&dlg);
+        Destruct(&dlg);
     }
 
-    internal static unsafe gcroot_NetworkStream* dnw(gcroot_NetworkStream* a, NetworkStream t)
+    internal static unsafe gcroot_NetworkStream* Assign(gcroot_NetworkStream* a, NetworkStream t)
     {
         *(int*)(nint)a = (int)(nint)GCHandle.Alloc(t);
         return a;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe NetworkStream dvg(gcroot_NetworkStream* a)
+    internal static unsafe NetworkStream GetTarget(gcroot_NetworkStream* a)
     {
         nint num = new IntPtr(*(int*)(nint)a);
         return (NetworkStream)((GCHandle)num).Target;

@@ -24,7 +24,7 @@ public unsafe class Tests
     private static int Run(Inside inside)
     {
         var a = (CAppForPo4851Dlg*)Module1.@new((nuint)sizeof(CAppForPo4851Dlg));
-        Module1.dps(a);
+        Module1.Construct(a);
         Exception failure = null;
         var timer = new System.Windows.Forms.Timer { Interval = 300 };
         timer.Tick += (sender, e) =>
@@ -51,7 +51,7 @@ public unsafe class Tests
         ((TreeView)Control.FromHandle((nint)a->m_wndTree.m_hWnd)).Nodes[0].Nodes;
 
     private static string Points(PointPairListArray* chart, int sensor) =>
-        string.Join(" ", Module1.dve(&((gcroot_PointPairList*)chart->m_pData)[sensor]).Select(p => FormattableString.Invariant($"{p.X}:{p.Y}")));
+        string.Join(" ", Module1.Deref(&((gcroot_PointPairList*)chart->m_pData)[sensor]).Select(p => FormattableString.Invariant($"{p.X}:{p.Y}")));
 
     /// <summary>Runs the dialog's loop until done, for five seconds at most.</summary>
     private static void Pump(Func<bool> done)
@@ -77,17 +77,17 @@ public unsafe class Tests
             TreeNodeCollection sensors = Sensors(a);
             Assert.Equal("Sensors", sensors[0].Parent.Text);
             Assert.Equal(new[] { "01:0", "02:1", "03:2" }, sensors.Cast<TreeNode>().Select(n => $"{n.Text}:{Module1.GetItemData(&a->m_wndTree, (_TREEITEM*)n.Handle)}"));
-            GraphPane up = Module1.drn(a), down = Module1.drm(a);
+            GraphPane up = Module1.GetTemperaturePane(a), down = Module1.GetHumidityPane(a);
             Assert.Equal(("Temperature", -40.0, 80.0, 3), (up.Title.Text, up.YAxis.Scale.Min, up.YAxis.Scale.Max, up.CurveList.Count));
             Assert.Equal(("Humidity", 0.0, 100.0, 3), (down.Title.Text, down.YAxis.Scale.Min, down.YAxis.Scale.Max, down.CurveList.Count));
-            Assert.Same(down.CurveList[2].Points, Module1.dve(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[2]));
-            // drc's 200 ms timer redraws the charts and clears the flag.
+            Assert.Same(down.CurveList[2].Points, Module1.Deref(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[2]));
+            // The 200 ms timer that StartTimers sets redraws the charts and clears the flag.
             Pump(() => a->m_bFlagsRefersh == 0);
             Assert.Equal(0, a->m_bFlagsRefersh);
 
             form.ClientSize = new Size(1000, 700);
-            Assert.Equal(new Rectangle(204, 0, 796, 350), Module1.dvu(&a->m_wndUpRemperatureCtl).Bounds);
-            Assert.Equal(new Rectangle(204, 350, 796, 350), Module1.dvu(&a->m_wndUpHumidityCtl).Bounds);
+            Assert.Equal(new Rectangle(204, 0, 796, 350), Module1.GetControl(&a->m_wndUpRemperatureCtl).Bounds);
+            Assert.Equal(new Rectangle(204, 350, 796, 350), Module1.GetControl(&a->m_wndUpHumidityCtl).Bounds);
         });
     }
 
@@ -99,7 +99,7 @@ public unsafe class Tests
         {
             Assert.True(Key(form, form.Handle, 0x100, 0x0D));
             Assert.True(Key(form, form.Handle, 0x100, 0x1B));
-            Assert.True(Key(form, Module1.dvu(&a->m_wndUpRemperatureCtl).Handle, 0x20A, 0));
+            Assert.True(Key(form, Module1.GetControl(&a->m_wndUpRemperatureCtl).Handle, 0x20A, 0));
 
             var timer = new System.Windows.Forms.Timer { Interval = 300 };
             timer.Tick += (sender, e) =>
@@ -155,23 +155,23 @@ public unsafe class Tests
         Run((a, form) =>
         {
             TreeNodeCollection sensors = Sensors(a);
-            Assert.Equal((long)sensors[1].Handle, (long)Module1.dsq(a, 1));
-            Assert.True(Module1.dsq(a, 3) == null);
+            Assert.Equal((long)sensors[1].Handle, (long)Module1.FindTreeItem(a, 1));
+            Assert.True(Module1.FindTreeItem(a, 3) == null);
 
             // Deleting 0 moves 1, 2 down to 0, 1; adding at 0 moves only what is above 0 up.
-            Module1.dsv(a, 0);
-            Module1.dsw(a, 0);
+            Module1.ShiftTreeDataAfterDelete(a, 0);
+            Module1.ShiftTreeDataAfterInsert(a, 0);
             Assert.Equal(new nuint[] { 0, 0, 2 }, sensors.Cast<TreeNode>().Select(n => Module1.GetItemData(&a->m_wndTree, (_TREEITEM*)n.Handle)));
-            Assert.True(Module1.dsx(a, 0) == null);
-            Assert.Equal((long)sensors[1].Handle, (long)Module1.dsx(a, 1));
-            Assert.Equal((long)sensors[2].Handle, (long)Module1.dsx(a, 5));
+            Assert.True(Module1.FindInsertAfter(a, 0) == null);
+            Assert.Equal((long)sensors[1].Handle, (long)Module1.FindInsertAfter(a, 1));
+            Assert.Equal((long)sensors[2].Handle, (long)Module1.FindInsertAfter(a, 5));
 
-            Module1.dve(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[1]).Add(0, 20);
-            Module1.dve(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[1]).Add(0, 50);
-            Module1.duj(a, 1);
+            Module1.Deref(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[1]).Add(0, 20);
+            Module1.Deref(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[1]).Add(0, 50);
+            Module1.ClearSensorCurves(a, 1);
             Assert.Equal("", Points(&a->m_anArrayUpRemperatureCtlType, 1) + Points(&a->m_anArrayDownRemperatureCtlType, 1));
             a->m_nCountUpTemperatureCtl = 4;
-            Assert.Throws<ArgumentException>(() => Module1.duj(a, 3));
+            Assert.Throws<ArgumentException>(() => Module1.ClearSensorCurves(a, 3));
         });
     }
 
@@ -183,12 +183,12 @@ public unsafe class Tests
             buffer[i] = (sbyte)reading[i];
         }
 
-        int passed = Module1.dso(null, buffer, bFlagsWiFiSensor);
+        int passed = Module1.CheckReading(null, buffer, bFlagsWiFiSensor);
         return (passed, new string(buffer, 0, reading.Length));
     }
 
     [Fact]
-    public void DsoPassesRepairsAndStopsAtTheFirstFailingPosition()
+    public void CheckReadingPassesRepairsAndStopsAtTheFirstFailingPosition()
     {
         Assert.Equal((1, "01,+23.5,-05.1\r\n"), Check("01;+23,5;-05:1xy", 0));
         Assert.Equal((0, "01,*23;5,-05.1\r\n"), Check("01;*23;5,-05.1\r\n", 0));
@@ -198,7 +198,7 @@ public unsafe class Tests
     }
 
     [Fact]
-    public void DvlRemovesARangeAndRejectsBadOnes()
+    public void RemoveAtRemovesARangeAndRejectsBadOnes()
     {
         var rows = stackalloc CRow_DB_WiFiSensor*[5];
         for (long i = 0; i < 5; i++)
@@ -208,13 +208,13 @@ public unsafe class Tests
 
         CArray_CRow_DB_WiFiSensorPtr* array = stackalloc CArray_CRow_DB_WiFiSensorPtr[1];
         *array = new CArray_CRow_DB_WiFiSensorPtr { m_pData = rows, m_nSize = 5 };
-        Module1.dvl(array, 1, 2);
-        Module1.dvl(array, 0, 0);
+        Module1.RemoveAt(array, 1, 2);
+        Module1.RemoveAt(array, 0, 0);
         Assert.Equal(3, array->m_nSize);
         Assert.Equal(new long[] { 0, (3L << 32) + 3, (4L << 32) + 4 }, new[] { (long)rows[0], (long)rows[1], (long)rows[2] });
 
-        Assert.Throws<ArgumentException>(() => Module1.dvl(array, -1, 1));
-        Assert.Throws<ArgumentException>(() => Module1.dvl(array, 2, 2));
-        Assert.Throws<ArgumentException>(() => Module1.dvl(array, int.MaxValue, 1));
+        Assert.Throws<ArgumentException>(() => Module1.RemoveAt(array, -1, 1));
+        Assert.Throws<ArgumentException>(() => Module1.RemoveAt(array, 2, 2));
+        Assert.Throws<ArgumentException>(() => Module1.RemoveAt(array, int.MaxValue, 1));
     }
 }

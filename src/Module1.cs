@@ -73,7 +73,7 @@ internal partial class Module1
 
     internal static unsafe void DoDataExchange(CAppForPo4851Dlg* a, CDataExchange* pDX)
     {
-        CWinFormsControl_ZedGraphControl* upTemperatureCtl = &a->m_wndUpRemperatureCtl;
+        CWinFormsControl_ZedGraphControl* upTemperatureCtl = &a->m_wndUpTemperatureCtl;
 
         // The control is created in place of dialog item 1017 only if it has no window and
         // subclassing fails; failure to create it is fatal.
@@ -82,9 +82,9 @@ internal partial class Module1
             AfxThrowNotSupportedException();
         }
 
-        CWinFormsControl_ZedGraphControl* upHumidityCtl = &a->m_wndUpHumidityCtl;
+        CWinFormsControl_ZedGraphControl* downHumidityCtl = &a->m_wndDownHumidityCtl;
 
-        if ((((CWnd*)upHumidityCtl)->m_hWnd == null) && (GetControlUnknown((CWnd*)upHumidityCtl) == null) && (CreateManagedControl(upHumidityCtl, 0, 1018, (nint)pDX->m_pDlgWnd) == 0))
+        if ((((CWnd*)downHumidityCtl)->m_hWnd == null) && (GetControlUnknown((CWnd*)downHumidityCtl) == null) && (CreateManagedControl(downHumidityCtl, 0, 1018, (nint)pDX->m_pDlgWnd) == 0))
         {
             AfxThrowNotSupportedException();
         }
@@ -170,13 +170,13 @@ internal partial class Module1
         UpdateWindow(a->m_hWnd);
     }
 
-    internal static unsafe void InitTemperatureChart(CAppForPo4851Dlg* a, ZedGraphControl pUpRemperatureCtl)
+    internal static unsafe void InitTemperatureChart(CAppForPo4851Dlg* a, ZedGraphControl pUpTemperatureCtl)
     {
-        GraphPane myPane = pUpRemperatureCtl.GraphPane;
+        GraphPane myPane = pUpTemperatureCtl.GraphPane;
         InitChartPane(a, myPane);
         InitTemperaturePane(a, myPane);
 
-        CWinFormsControlSite* controlSite = a->m_pUpRemperatureCtrl;
+        CWinFormsControlSite* controlSite = a->m_pUpTemperatureCtrl;
         ZedGraphControl graphControl = null;
 
         if (controlSite != null)
@@ -197,13 +197,13 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void InitHumidityChart(CAppForPo4851Dlg* a, ZedGraphControl pUpHumidityCtl)
+    internal static unsafe void InitHumidityChart(CAppForPo4851Dlg* a, ZedGraphControl pDownHumidityCtl)
     {
-        GraphPane myPane = pUpHumidityCtl.GraphPane;
+        GraphPane myPane = pDownHumidityCtl.GraphPane;
         InitChartPane(a, myPane);
         InitHumidityPane(a, myPane);
 
-        CWinFormsControlSite* controlSite = a->m_pDownRemperatureCtrl;
+        CWinFormsControlSite* controlSite = a->m_pDownHumidityCtrl;
         ZedGraphControl graphControl = null;
 
         if (controlSite != null)
@@ -279,14 +279,14 @@ internal partial class Module1
 
             // Charts sit to the right of the left edge and split the height evenly, e.g. with a
             // 600-high client the first takes 0-300 and the second 300-600.
-            MoveWindow((CWnd*)&a->m_wndUpRemperatureCtl, num, 0, num2, num3 / 2, 1);
-            MoveWindow((CWnd*)&a->m_wndUpHumidityCtl, num, num3 / 2, num2, num4 - (num3 / 2), 1);
+            MoveWindow((CWnd*)&a->m_wndUpTemperatureCtl, num, 0, num2, num3 / 2, 1);
+            MoveWindow((CWnd*)&a->m_wndDownHumidityCtl, num, num3 / 2, num2, num4 - (num3 / 2), 1);
         }
     }
 
     internal static unsafe void StartTimers(CAppForPo4851Dlg* a)
     {
-        a->m_bFlagsRefersh = 1;
+        a->m_bFlagsRefresh = 1;
         a->m_bDown = 0;
         // Timer 1 fires every second and timer 200 every 200 ms; the ids are the values WM_TIMER
         // handling must compare against.
@@ -296,7 +296,7 @@ internal partial class Module1
 
     internal static unsafe GraphPane GetHumidityPane(CAppForPo4851Dlg* a)
     {
-        CWinFormsControlSite* controlSite = a->m_pDownRemperatureCtrl;
+        CWinFormsControlSite* controlSite = a->m_pDownHumidityCtrl;
         ZedGraphControl graphControl = null;
 
         if (controlSite != null)
@@ -309,7 +309,7 @@ internal partial class Module1
 
     internal static unsafe GraphPane GetTemperaturePane(CAppForPo4851Dlg* a)
     {
-        CWinFormsControlSite* controlSite = a->m_pUpRemperatureCtrl;
+        CWinFormsControlSite* controlSite = a->m_pUpTemperatureCtrl;
         ZedGraphControl graphControl = null;
 
         if (controlSite != null)
@@ -355,7 +355,7 @@ internal partial class Module1
 
     internal static unsafe void RefreshCharts(CAppForPo4851Dlg* a)
     {
-        CWinFormsControlSite* controlSite = a->m_pDownRemperatureCtrl;
+        CWinFormsControlSite* controlSite = a->m_pDownHumidityCtrl;
         ZedGraphControl graphControl = null;
 
         if (controlSite != null)
@@ -367,7 +367,7 @@ internal partial class Module1
         graphControl.AxisChange();
         graphControl.Invalidate();
 
-        CWinFormsControlSite* controlSite2 = a->m_pUpRemperatureCtrl;
+        CWinFormsControlSite* controlSite2 = a->m_pUpTemperatureCtrl;
         ZedGraphControl graphControl2 = null;
 
         if (controlSite2 != null)
@@ -671,9 +671,9 @@ internal partial class Module1
         // the curve count but beyond the array throws.
         if ((a->m_nCountUpTemperatureCtl > nIndex) && (nIndex >= 0))
         {
-            if (nIndex < a->m_anArrayUpRemperatureCtlType.m_nCount)
+            if (nIndex < a->m_anArrayUpTemperatureCtlType.m_nCount)
             {
-                Deref(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[nIndex]).Clear();
+                Deref(&((gcroot_PointPairList*)a->m_anArrayUpTemperatureCtlType.m_pData)[nIndex]).Clear();
             }
             else
             {
@@ -681,11 +681,11 @@ internal partial class Module1
             }
         }
 
-        if ((a->m_nCountDownRemperatureCtl > nIndex) && (nIndex >= 0))
+        if ((a->m_nCountDownHumidityCtl > nIndex) && (nIndex >= 0))
         {
-            if (nIndex < a->m_anArrayDownRemperatureCtlType.m_nCount)
+            if (nIndex < a->m_anArrayDownHumidityCtlType.m_nCount)
             {
-                Deref(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[nIndex]).Clear();
+                Deref(&((gcroot_PointPairList*)a->m_anArrayDownHumidityCtlType.m_pData)[nIndex]).Clear();
             }
             else
             {
@@ -696,7 +696,7 @@ internal partial class Module1
 
     internal static unsafe void SetRefreshFlag(CAppForPo4851Dlg* a, int bFlags)
     {
-        a->m_bFlagsRefersh = bFlags;
+        a->m_bFlagsRefresh = bFlags;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]

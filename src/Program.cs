@@ -97,18 +97,18 @@ internal partial class Module1
     internal static unsafe int OnInitDialog(CAppForPo4851Dlg* a)
     {
         OnInitDialog((CWnd*)a);
-        a->m_pUpRemperatureCtrl = a->m_wndUpRemperatureCtl.m_pWFControl;
-        a->m_pDownRemperatureCtrl = a->m_wndUpHumidityCtl.m_pWFControl;
-        InitTemperatureChart(a, GetControl(&a->m_wndUpRemperatureCtl));
-        InitHumidityChart(a, GetControl(&a->m_wndUpHumidityCtl));
+        a->m_pUpTemperatureCtrl = a->m_wndUpTemperatureCtl.m_pWFControl;
+        a->m_pDownHumidityCtrl = a->m_wndDownHumidityCtl.m_pWFControl;
+        InitTemperatureChart(a, GetControl(&a->m_wndUpTemperatureCtl));
+        InitHumidityChart(a, GetControl(&a->m_wndDownHumidityCtl));
 
         var settings = ConfigurationManager.AppSettings;
         int count = int.Parse(settings["SensorCount"]);
         a->m_bFlagsWiFiSensor = int.Parse(settings["WiFiSensor"]);
-        a->m_anArrayUpRemperatureCtlType = new PointPairListArray { m_pData = @new((nuint)(count * sizeof(gcroot_PointPairList))), m_nCount = count };
-        a->m_anArrayDownRemperatureCtlType = new PointPairListArray { m_pData = @new((nuint)(count * sizeof(gcroot_PointPairList))), m_nCount = count };
+        a->m_anArrayUpTemperatureCtlType = new PointPairListArray { m_pData = @new((nuint)(count * sizeof(gcroot_PointPairList))), m_nCount = count };
+        a->m_anArrayDownHumidityCtlType = new PointPairListArray { m_pData = @new((nuint)(count * sizeof(gcroot_PointPairList))), m_nCount = count };
         a->m_nCountUpTemperatureCtl = count;
-        a->m_nCountDownRemperatureCtl = count;
+        a->m_nCountDownHumidityCtl = count;
 
         _TREEITEM* root;
         fixed (char* text = "Sensors")
@@ -130,8 +130,8 @@ internal partial class Module1
             var humidities = new PointPairList();
             GetTemperaturePane(a).AddCurve(name, temperatures, color, SymbolType.None);
             GetHumidityPane(a).AddCurve(name, humidities, color, SymbolType.None);
-            Assign(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[i], temperatures);
-            Assign(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[i], humidities);
+            Assign(&((gcroot_PointPairList*)a->m_anArrayUpTemperatureCtlType.m_pData)[i], temperatures);
+            Assign(&((gcroot_PointPairList*)a->m_anArrayDownHumidityCtlType.m_pData)[i], humidities);
         }
 
         try
@@ -163,7 +163,7 @@ internal partial class Module1
     /// repaints the dialog.</summary>
     internal static unsafe int OnTimer(CAppForPo4851Dlg* a, uint wParam, int lParam)
     {
-        if (wParam == 200 && a->m_bFlagsRefersh != 0)
+        if (wParam == 200 && a->m_bFlagsRefresh != 0)
         {
             RefreshCharts(a);
             SetRefreshFlag(a, 0);
@@ -206,8 +206,8 @@ internal partial class Module1
                     int index = (a->m_bFlagsWiFiSensor != 0) ? 0 : int.Parse(fields[0]) - 1;
                     if (FindTreeItem(a, index) != null)
                     {
-                        PointPairList temperatures = Deref(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[index]);
-                        PointPairList humidities = Deref(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[index]);
+                        PointPairList temperatures = Deref(&((gcroot_PointPairList*)a->m_anArrayUpTemperatureCtlType.m_pData)[index]);
+                        PointPairList humidities = Deref(&((gcroot_PointPairList*)a->m_anArrayDownHumidityCtlType.m_pData)[index]);
                         temperatures.Add(temperatures.Count, double.Parse(fields[fields.Length - 2], CultureInfo.InvariantCulture));
                         humidities.Add(humidities.Count, double.Parse(fields[fields.Length - 1], CultureInfo.InvariantCulture));
                         SetRefreshFlag(a, 1);

@@ -15,21 +15,21 @@ internal unsafe struct CAppForPo4851Dlg
 {
     internal void** vfptr;
     internal HWND__* m_hWnd;
-    internal CWinFormsControl_ZedGraphControl m_wndUpRemperatureCtl;
-    internal CWinFormsControl_ZedGraphControl m_wndUpHumidityCtl;
+    internal CWinFormsControl_ZedGraphControl m_wndUpTemperatureCtl;
+    internal CWinFormsControl_ZedGraphControl m_wndDownHumidityCtl;
     internal CTreeCtrl m_wndTree;
     internal CWnd m_wndSplitter;
     internal HICON__* m_hIcon;
-    internal CWinFormsControlSite* m_pUpRemperatureCtrl;
-    internal CWinFormsControlSite* m_pDownRemperatureCtrl;
+    internal CWinFormsControlSite* m_pUpTemperatureCtrl;
+    internal CWinFormsControlSite* m_pDownHumidityCtrl;
     internal int m_lLeftEdge;
-    internal int m_bFlagsRefersh;
+    internal int m_bFlagsRefresh;
     internal int m_bDown;
     internal int m_nDis;
     internal int m_nCountUpTemperatureCtl;
-    internal int m_nCountDownRemperatureCtl;
-    internal PointPairListArray m_anArrayUpRemperatureCtlType;
-    internal PointPairListArray m_anArrayDownRemperatureCtlType;
+    internal int m_nCountDownHumidityCtl;
+    internal PointPairListArray m_anArrayUpTemperatureCtlType;
+    internal PointPairListArray m_anArrayDownHumidityCtlType;
     internal int m_bFlagsWiFiSensor;
     internal gcroot_NetworkStream m_link;
 }

@@ -80,14 +80,14 @@ public unsafe class Tests
             GraphPane up = Module1.GetTemperaturePane(a), down = Module1.GetHumidityPane(a);
             Assert.Equal(("Temperature", -40.0, 80.0, 3), (up.Title.Text, up.YAxis.Scale.Min, up.YAxis.Scale.Max, up.CurveList.Count));
             Assert.Equal(("Humidity", 0.0, 100.0, 3), (down.Title.Text, down.YAxis.Scale.Min, down.YAxis.Scale.Max, down.CurveList.Count));
-            Assert.Same(down.CurveList[2].Points, Module1.Deref(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[2]));
+            Assert.Same(down.CurveList[2].Points, Module1.Deref(&((gcroot_PointPairList*)a->m_anArrayDownHumidityCtlType.m_pData)[2]));
             // The 200 ms timer that StartTimers sets redraws the charts and clears the flag.
-            Pump(() => a->m_bFlagsRefersh == 0);
-            Assert.Equal(0, a->m_bFlagsRefersh);
+            Pump(() => a->m_bFlagsRefresh == 0);
+            Assert.Equal(0, a->m_bFlagsRefresh);
 
             form.ClientSize = new Size(1000, 700);
-            Assert.Equal(new Rectangle(204, 0, 796, 350), Module1.GetControl(&a->m_wndUpRemperatureCtl).Bounds);
-            Assert.Equal(new Rectangle(204, 350, 796, 350), Module1.GetControl(&a->m_wndUpHumidityCtl).Bounds);
+            Assert.Equal(new Rectangle(204, 0, 796, 350), Module1.GetControl(&a->m_wndUpTemperatureCtl).Bounds);
+            Assert.Equal(new Rectangle(204, 350, 796, 350), Module1.GetControl(&a->m_wndDownHumidityCtl).Bounds);
         });
     }
 
@@ -99,7 +99,7 @@ public unsafe class Tests
         {
             Assert.True(Key(form, form.Handle, 0x100, 0x0D));
             Assert.True(Key(form, form.Handle, 0x100, 0x1B));
-            Assert.True(Key(form, Module1.GetControl(&a->m_wndUpRemperatureCtl).Handle, 0x20A, 0));
+            Assert.True(Key(form, Module1.GetControl(&a->m_wndUpTemperatureCtl).Handle, 0x20A, 0));
 
             var timer = new System.Windows.Forms.Timer { Interval = 300 };
             timer.Tick += (sender, e) =>
@@ -139,12 +139,12 @@ public unsafe class Tests
         Run((a, form) =>
         {
             Assert.True(device.Wait(5000));
-            Pump(() => Points(&a->m_anArrayDownRemperatureCtlType, 1).Length == 9 && a->m_bFlagsRefersh == 0);
+            Pump(() => Points(&a->m_anArrayDownHumidityCtlType, 1).Length == 9 && a->m_bFlagsRefresh == 0);
 
             Assert.Equal(new[] { "01\r\n", "02\r\n", "03\r\n", "01\r\n", "02\r\n", "03\r\n" }, requests);
-            Assert.Equal(new[] { "0:23.5", "0:24.5 1:30", "" }, Enumerable.Range(0, 3).Select(i => Points(&a->m_anArrayUpRemperatureCtlType, i)));
-            Assert.Equal(new[] { "0:45", "0:55 1:65", "" }, Enumerable.Range(0, 3).Select(i => Points(&a->m_anArrayDownRemperatureCtlType, i)));
-            Assert.Equal(0, a->m_bFlagsRefersh);
+            Assert.Equal(new[] { "0:23.5", "0:24.5 1:30", "" }, Enumerable.Range(0, 3).Select(i => Points(&a->m_anArrayUpTemperatureCtlType, i)));
+            Assert.Equal(new[] { "0:45", "0:55 1:65", "" }, Enumerable.Range(0, 3).Select(i => Points(&a->m_anArrayDownHumidityCtlType, i)));
+            Assert.Equal(0, a->m_bFlagsRefresh);
         });
         listener.Stop();
     }
@@ -166,10 +166,10 @@ public unsafe class Tests
             Assert.Equal((long)sensors[1].Handle, (long)Module1.FindInsertAfter(a, 1));
             Assert.Equal((long)sensors[2].Handle, (long)Module1.FindInsertAfter(a, 5));
 
-            Module1.Deref(&((gcroot_PointPairList*)a->m_anArrayUpRemperatureCtlType.m_pData)[1]).Add(0, 20);
-            Module1.Deref(&((gcroot_PointPairList*)a->m_anArrayDownRemperatureCtlType.m_pData)[1]).Add(0, 50);
+            Module1.Deref(&((gcroot_PointPairList*)a->m_anArrayUpTemperatureCtlType.m_pData)[1]).Add(0, 20);
+            Module1.Deref(&((gcroot_PointPairList*)a->m_anArrayDownHumidityCtlType.m_pData)[1]).Add(0, 50);
             Module1.ClearSensorCurves(a, 1);
-            Assert.Equal("", Points(&a->m_anArrayUpRemperatureCtlType, 1) + Points(&a->m_anArrayDownRemperatureCtlType, 1));
+            Assert.Equal("", Points(&a->m_anArrayUpTemperatureCtlType, 1) + Points(&a->m_anArrayDownHumidityCtlType, 1));
             a->m_nCountUpTemperatureCtl = 4;
             Assert.Throws<ArgumentException>(() => Module1.ClearSensorCurves(a, 3));
         });

@@ -124,15 +124,15 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int PreTranslateMessage(CAppForPo4851Dlg* a, tagMSG* pMsg)
     {
-        uint num = pMsg->message;
+        uint message = pMsg->message;
 
         // 0x100 is WM_KEYDOWN and 0x104 is WM_SYSKEYDOWN; 0x20A is WM_MOUSEWHEEL, which is
         // swallowed so the charts are not scrolled or zoomed by the wheel.
-        if (num != 0x100)
+        if (message != 0x100)
         {
-            if (num != 0x104)
+            if (message != 0x104)
             {
-                if (num == 0x20A)
+                if (message == 0x20A)
                 {
                     return 0x1;
                 }
@@ -140,17 +140,17 @@ internal partial class Module1
         }
         else
         {
-            uint num2 = (uint)((int)(ulong)pMsg->wParam);
+            uint key = (uint)((int)(ulong)pMsg->wParam);
 
             // Enter (0x0D) and Escape (0x1B) are swallowed, since either would otherwise end the
             // dialog.
-            if (num2 == 0xD || num2 == 0x1B)
+            if (key == 0xD || key == 0x1B)
             {
                 return 0x1;
             }
 
             // The 'A' key (0x41) triggers ShowAbout and is then still passed on.
-            if (num2 == 0x41)
+            if (key == 0x41)
             {
                 ShowAbout(a);
             }
@@ -271,16 +271,16 @@ internal partial class Module1
         // either direction, avoiding zero or negative chart sizes.
         if ((a != null) && (((a->m_hWnd != null) && ((rcClient->right - rcClient->left) > 10)) && ((rcClient->bottom - rcClient->top) > 10)))
         {
-            int num = ToPixels((int)a->m_lLeftEdge);
+            int leftEdge = ToPixels((int)a->m_lLeftEdge);
             int right = rcClient->right;
-            int num3 = rcClient->bottom - rcClient->top;
-            int num4 = rcClient->bottom;
-            int num2 = right - num;
+            int height = rcClient->bottom - rcClient->top;
+            int bottom = rcClient->bottom;
+            int width = right - leftEdge;
 
             // Charts sit to the right of the left edge and split the height evenly, e.g. with a
             // 600-high client the first takes 0-300 and the second 300-600.
-            MoveWindow((CWnd*)&a->m_wndUpTemperatureCtl, num, 0, num2, num3 / 2, 1);
-            MoveWindow((CWnd*)&a->m_wndDownHumidityCtl, num, num3 / 2, num2, num4 - (num3 / 2), 1);
+            MoveWindow((CWnd*)&a->m_wndUpTemperatureCtl, leftEdge, 0, width, height / 2, 1);
+            MoveWindow((CWnd*)&a->m_wndDownHumidityCtl, leftEdge, height / 2, width, bottom - (height / 2), 1);
         }
     }
 
@@ -602,16 +602,16 @@ internal partial class Module1
     internal static unsafe void ShiftTreeDataAfterDelete(CAppForPo4851Dlg* a, int nIndexDel)
     {
         CTreeCtrl* treeCtrl = &a->m_wndTree;
-        _TREEITEM* treeItem1 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 0, 0);
+        _TREEITEM* root = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 0, 0);
 
-        for (_TREEITEM* treeItem2 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 4, (int)treeItem1); treeItem2 != null; treeItem2 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 1, (int)treeItem2))
+        for (_TREEITEM* treeItem = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 4, (int)root); treeItem != null; treeItem = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 1, (int)treeItem))
         {
-            int num = (int)GetItemData(treeCtrl, treeItem2);
+            int data = (int)GetItemData(treeCtrl, treeItem);
 
-            if (num > nIndexDel)
+            if (data > nIndexDel)
             {
                 // Mask 4 is TVIF_PARAM, so only the item's data value is rewritten.
-                SetItem(treeCtrl, treeItem2, 4, null, 0, 0, 0, 0, num - 1);
+                SetItem(treeCtrl, treeItem, 4, null, 0, 0, 0, 0, data - 1);
             }
         }
     }
@@ -623,15 +623,15 @@ internal partial class Module1
     internal static unsafe void ShiftTreeDataAfterInsert(CAppForPo4851Dlg* a, int nIndexAdd)
     {
         CTreeCtrl* treeCtrl = &a->m_wndTree;
-        _TREEITEM* treeItem1 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 0, 0);
+        _TREEITEM* root = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 0, 0);
 
-        for (_TREEITEM* treeItem2 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 4, (int)treeItem1); treeItem2 != null; treeItem2 = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 1, (int)treeItem2))
+        for (_TREEITEM* treeItem = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 4, (int)root); treeItem != null; treeItem = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 1, (int)treeItem))
         {
-            int num = (int)GetItemData(treeCtrl, treeItem2);
+            int data = (int)GetItemData(treeCtrl, treeItem);
 
-            if (num > nIndexAdd)
+            if (data > nIndexAdd)
             {
-                SetItem(treeCtrl, treeItem2, 4, null, 0, 0, 0, 0, num + 1);
+                SetItem(treeCtrl, treeItem, 4, null, 0, 0, 0, 0, data + 1);
             }
         }
     }
@@ -639,7 +639,7 @@ internal partial class Module1
     [return: NativeTypeName("_TREEITEM *")]
     internal static unsafe _TREEITEM* FindInsertAfter(CAppForPo4851Dlg* a, int nIndex)
     {
-        _TREEITEM* treeItem2 = null;
+        _TREEITEM* previous = null;
         CTreeCtrl* treeCtrl = &a->m_wndTree;
         _TREEITEM* treeItem = (_TREEITEM*)SendMessageW(a->m_wndTree.m_hWnd, 0x110A, 0, 0);
 
@@ -647,13 +647,13 @@ internal partial class Module1
         {
             if (nIndex <= (int)GetItemData(treeCtrl, treeItem))
             {
-                return treeItem2;
+                return previous;
             }
 
-            treeItem2 = treeItem;
+            previous = treeItem;
         }
 
-        return treeItem2;
+        return previous;
     }
 
     internal static unsafe int WindowProc(CAppForPo4851Dlg* a, [NativeTypeName("UINT")] uint message, [NativeTypeName("WPARAM")] uint wParam, [NativeTypeName("LPARAM")] int lParam)
@@ -790,26 +790,26 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void RemoveAt(CArray_CRow_DB_WiFiSensorPtr* a, int nIndex, int nCount)
     {
-        int num = nIndex + nCount;
+        int end = nIndex + nCount;
 
         if ((nIndex >= 0) && (nCount >= 0))
         {
-            // num >= nIndex and num >= nCount reject an nIndex + nCount that overflowed int; for
+            // end >= nIndex and end >= nCount reject an nIndex + nCount that overflowed int; for
             // example nIndex = int.MaxValue, nCount = 1 wraps negative and fails.
-            if (((num <= a->m_nSize) && (num >= nIndex)) && (num >= nCount))
+            if (((end <= a->m_nSize) && (end >= nIndex)) && (end >= nCount))
             {
-                int num2 = a->m_nSize - num;
+                int moveCount = a->m_nSize - end;
 
-                if (num2 != 0)
+                if (moveCount != 0)
                 {
                     void* pData = (void*)a->m_pData;
-                    void* voidPtr2 = (void*)&((CRow_DB_WiFiSensor**)pData)[num];
-                    void* voidPtr3 = (void*)&((CRow_DB_WiFiSensor**)pData)[nIndex];
+                    void* source = (void*)&((CRow_DB_WiFiSensor**)pData)[end];
+                    void* destination = (void*)&((CRow_DB_WiFiSensor**)pData)[nIndex];
 
                     // memmove_s is used because the source and destination ranges overlap when the
-                    // tail shifts down. Each element is a pointer, so num2 * pointer size is the byte
+                    // tail shifts down. Each element is a pointer, so moveCount * pointer size is the byte
                     // count, e.g. 3 remaining rows move 24 bytes on a 64-bit machine.
-                    switch (memmove_s(voidPtr3, (nuint)(num2 * sizeof(CRow_DB_WiFiSensor*)), voidPtr2, (nuint)(num2 * sizeof(CRow_DB_WiFiSensor*))))
+                    switch (memmove_s(destination, (nuint)(moveCount * sizeof(CRow_DB_WiFiSensor*)), source, (nuint)(moveCount * sizeof(CRow_DB_WiFiSensor*))))
                     {
                         case 0:
                         // A result of 0x50 is treated the same as success.

@@ -140,7 +140,7 @@ internal partial class Module1
         }
         else
         {
-            uint key = (uint)((int)(ulong)pMsg->wParam);
+            uint key = (uint)pMsg->wParam;
 
             // Enter (0x0D) and Escape (0x1B) are swallowed, since either would otherwise end the
             // dialog.
@@ -271,7 +271,7 @@ internal partial class Module1
         // either direction, avoiding zero or negative chart sizes.
         if ((a != null) && (((a->m_hWnd != null) && ((rcClient->right - rcClient->left) > 10)) && ((rcClient->bottom - rcClient->top) > 10)))
         {
-            int leftEdge = ToPixels((int)a->m_lLeftEdge);
+            int leftEdge = ToPixels(a->m_lLeftEdge);
             int right = rcClient->right;
             int height = rcClient->bottom - rcClient->top;
             int bottom = rcClient->bottom;
@@ -730,36 +730,33 @@ internal partial class Module1
 
     internal static unsafe gcroot_PointPairList* Assign(gcroot_PointPairList* a, PointPairList t)
     {
-        *(int*)(nint)a = (int)(nint)GCHandle.Alloc(t);
+        *(int*)a = (int)(nint)GCHandle.Alloc(t);
         return a;
     }
 
     [SecuritySafeCritical]
     internal static unsafe PointPairList GetTarget(gcroot_PointPairList* a)
     {
-        nint num = new IntPtr(*(int*)(nint)a);
         // Reads the handle back from the slot; the slot must have been filled by Assign first.
-        return (PointPairList)((GCHandle)num).Target;
+        return (PointPairList)((GCHandle)(nint)(*(int*)a)).Target;
     }
 
     [SecuritySafeCritical]
     internal static unsafe PointPairList Deref(gcroot_PointPairList* a)
     {
-        nint num = new IntPtr(*(int*)(nint)a);
-        return (PointPairList)((GCHandle)num).Target;
+        return (PointPairList)((GCHandle)(nint)(*(int*)a)).Target;
     }
 
     internal static unsafe gcroot_LineItem* Assign(gcroot_LineItem* a, LineItem t)
     {
-        *(int*)(nint)a = (int)(nint)GCHandle.Alloc(t);
+        *(int*)a = (int)(nint)GCHandle.Alloc(t);
         return a;
     }
 
     [SecuritySafeCritical]
     internal static unsafe LineItem GetTarget(gcroot_LineItem* a)
     {
-        nint num = new IntPtr(*(int*)(nint)a);
-        return (LineItem)((GCHandle)num).Target;
+        return (LineItem)((GCHandle)(nint)(*(int*)a)).Target;
     }
 
     internal static unsafe int GetSize(CArray_CRow_DB_WiFiSensorPtr* a)
@@ -802,9 +799,9 @@ internal partial class Module1
 
                 if (moveCount != 0)
                 {
-                    void* pData = (void*)a->m_pData;
-                    void* source = (void*)&((CRow_DB_WiFiSensor**)pData)[end];
-                    void* destination = (void*)&((CRow_DB_WiFiSensor**)pData)[nIndex];
+                    void* pData = a->m_pData;
+                    void* source = &((CRow_DB_WiFiSensor**)pData)[end];
+                    void* destination = &((CRow_DB_WiFiSensor**)pData)[nIndex];
 
                     // memmove_s is used because the source and destination ranges overlap when the
                     // tail shifts down. Each element is a pointer, so moveCount * pointer size is the byte

@@ -260,14 +260,13 @@ internal partial class Module1
 
     internal static unsafe gcroot_NetworkStream* Assign(gcroot_NetworkStream* a, NetworkStream t)
     {
-        *(int*)(nint)a = (int)(nint)GCHandle.Alloc(t);
+        *(int*)a = (int)(nint)GCHandle.Alloc(t);
         return a;
     }
 
     [SecuritySafeCritical]
     internal static unsafe NetworkStream GetTarget(gcroot_NetworkStream* a)
     {
-        nint num = new IntPtr(*(int*)(nint)a);
-        return (NetworkStream)((GCHandle)num).Target;
+        return (NetworkStream)((GCHandle)(nint)(*(int*)a)).Target;
     }
 }
